@@ -71,6 +71,18 @@ namespace qiyeManager
 
         static string testLogoString = null;
 
+        private string FORM_MAIN_NAME = "qiyeManager";
+        public static string sGlobelLocalIP = "";
+        public static string sIgnoreLocalIpList = "";
+        public static bool bGlobalBroadcastEnable;
+        private string sIgnoreDeviceIpList = "";
+        private string sDeviceIdSelectList = "";
+        private string sDeviceTypeList = "";
+        private Mutex mutex = new Mutex();
+        private JavaScriptSerializer m_serializer = new JavaScriptSerializer();
+        private JavaScriptSerializer m_seriallize = new JavaScriptSerializer();
+        private string m_strKey = "zdDeviceTool_qiyeManager_key_hex";
+
         private IContainer components;
         private TabControl tabMain;
         private TabPage tabPageXMDeviceList;

@@ -1,3 +1,5 @@
+using module_lib;
+using zdDeviceTool;
 using System;
 using System.Collections;
 using System.Collections.Generic;

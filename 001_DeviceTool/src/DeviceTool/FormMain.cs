@@ -1,3 +1,4 @@
+using module_lib;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -335,7 +336,7 @@ namespace qiyeManager
                 HttpDownload("http://" + recv_pic_addr + ":45623/var/sd/capturePic/" + pic_name, "./capturePic/" + pic_name);
                 Thread.Sleep(100);
                 /*发送删除命令*/
-                string strTemp2 = "Factory: getPic, id=" + deviceListview.Items[0].SubItems[0].Text + " DelfileName:" + pic_name + " over";
+                string strTemp2 = "Factory: getPic, id=" + picSn + " DelfileName:" + pic_name + " over";
                 Console.WriteLine("发送:" + strTemp2);
                 byte[] buffer2 = Encoding.Default.GetBytes(strTemp2);
                 UDPSend(buffer2, buffer2.Length);

@@ -1,3 +1,4 @@
+using module_lib;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -358,6 +358,7 @@ namespace qiyeManager
 
         private void checkBoxMD5_CheckedChanged(object sender, EventArgs e)
         {
+            IniFunc.setString("升级", "MD5校验", checkBoxMD5.Checked.ToString(), iniFileName);
 
             if (checkBoxMD5.Checked)
             {

@@ -187,13 +187,24 @@ namespace qiyeManager.Tests
         /// <summary>Answers message boxes (OK) and file dialogs (with the given files, in order) until done.</summary>
         public List<string> Answer(Func<bool> done, params string[] files)
         {
+            return AnswerUntil(messages => done(), files);
+        }
+
+        /// <summary>Answers the message boxes that come on their own (after a device's reply) until there were count of them.</summary>
+        public List<string> Expect(int count)
+        {
+            return AnswerUntil(messages => messages.Count >= count, new string[0]);
+        }
+
+        private List<string> AnswerUntil(Func<List<string>, bool> done, string[] files)
+        {
             List<string> messages = new List<string>();
             Queue<string> choices = new Queue<string>(files);
             Stopwatch watch = Stopwatch.StartNew();
             while (watch.ElapsedMilliseconds < 30000)
             {
                 Form[] dialogs = Ui(() => Application.OpenForms.Cast<Form>().Where(f => f != Form && f.Visible).ToArray());
-                if (dialogs.Length == 0 && done())
+                if (dialogs.Length == 0 && done(messages))
                 {
                     return messages;
                 }

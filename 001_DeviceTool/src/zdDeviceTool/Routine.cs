@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Configuration;
-using System.Net.Http;
+using System.Net;
+using System.Text;
 
 namespace zdDeviceTool
 {
@@ -10,14 +12,18 @@ namespace zdDeviceTool
     public static class Routine
     {
         /// <summary>
-        /// 把字段提交到注册服务器(App.config 中的 RegisterServerUrl), 返回服务器的JSON应答
+        /// 把字段以表单提交到注册服务器(App.config 中的 RegisterServerUrl), 返回服务器的JSON应答
         /// </summary>
         public static string RegisterDevice(Dictionary<string, string> data)
         {
-            using (HttpClient client = new HttpClient())
+            NameValueCollection form = new NameValueCollection();
+            foreach (KeyValuePair<string, string> field in data)
             {
-                HttpResponseMessage response = client.PostAsync(ConfigurationManager.AppSettings["RegisterServerUrl"], new FormUrlEncodedContent(data)).Result;
-                return response.Content.ReadAsStringAsync().Result;
+                form[field.Key] = field.Value;
+            }
+            using (WebClient client = new WebClient())
+            {
+                return Encoding.UTF8.GetString(client.UploadValues(ConfigurationManager.AppSettings["RegisterServerUrl"], form));
             }
         }
     }

@@ -143,6 +143,7 @@ namespace DeviceTool
             _path = Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location);
 
             ReadGroupsFile();
+            DataContext = new MainWindowVM();
             InitializeComponent();
 
             gl_AvancedView = true;

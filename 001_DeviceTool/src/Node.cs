@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
 
 namespace DeviceTool
@@ -52,6 +53,20 @@ namespace DeviceTool
         
 
         public Node Parent { get; private set; }
+
+        private bool fIsExpanded;
+        public bool IsExpanded
+        {
+            get { return fIsExpanded; }
+            set { fIsExpanded = value; Notify("IsExpanded"); }
+        }
+
+        public Node(Node parent)
+        {
+            this.OpenZip = true;
+            this.Parent = parent;
+            this.fChildren = new ObservableCollection<Node>();
+        }
 
         public Node(string name, string iconuri, IList<Node> children, int zindex, string zstatus)
         {

@@ -849,7 +849,7 @@ namespace DeviceTool
 
                             if (nn == mainw.gls("Sensoren"))
                             {
-                                expand_inner = mainw.Grafikkarten_Expand;
+                                expand_inner = mainw.Sensoren_Expand;
                                 MyIndex = -20;
                                 mystatus = "Sensoren.png";
                             }
@@ -947,7 +947,7 @@ namespace DeviceTool
 
                             if (nn == mainw.gls("Speichervolumes "))
                             {
-                                expand_inner = mainw.AudioEinAusgaenge_Expand;
+                                expand_inner = mainw.Speichervolumes_Expand;
                                 MyIndex = -34;
                                 mystatus = "DiskDrives.png";
                             }

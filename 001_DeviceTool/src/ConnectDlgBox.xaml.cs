@@ -1,0 +1,24 @@
+using System.Windows;
+
+namespace DeviceTool
+{
+    public partial class ConnectDlgBox : Window
+    {
+
+        public ConnectDlgBox()
+        {
+            InitializeComponent();
+        }
+
+        private void ButtonOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
+
+        private void ButtonCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = false;
+        }
+
+    }
+}

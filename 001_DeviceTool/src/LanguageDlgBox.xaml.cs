@@ -1,0 +1,24 @@
+using System.Windows;
+
+namespace DeviceTool
+{
+    public partial class LanguageDlgBox : Window
+    {
+
+        public LanguageDlgBox()
+        {
+            InitializeComponent();
+        }
+
+        private void ButtonOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = true;
+        }
+
+        private void ButtonCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.DialogResult = false;
+        }
+
+    }
+}

@@ -98,6 +98,13 @@ namespace MaschinenStoppSetup
                 owndir = path.Substring(0, intpos);
             }
 
+            // hidden until the start dialog has been shown (dispatcherTimer_Tick); the start dialog needs its owner's window handle
+            this.Visibility = System.Windows.Visibility.Hidden;
+            new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
+            System.Windows.Threading.DispatcherTimer dispatcherTimer = new System.Windows.Threading.DispatcherTimer();
+            dispatcherTimer.Tick += new EventHandler(dispatcherTimer_Tick);
+            dispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 100);
+            dispatcherTimer.Start();
         }
         #endregion
 
@@ -615,6 +622,20 @@ namespace MaschinenStoppSetup
             this.InitializeComponent();
             this.Owner = Application.Current.MainWindow;
 
+            // no frame and no button: the start dialog closes by itself
+            System.Windows.Threading.DispatcherTimer closeTimer = new System.Windows.Threading.DispatcherTimer();
+            closeTimer.Tick += new EventHandler(closeTimer_Tick);
+            closeTimer.Interval = new TimeSpan(0, 0, 0, 2);
+            closeTimer.Start();
+        }
+        //#####################################################################
+
+        //#####################################################################
+        private void closeTimer_Tick(object sender, System.EventArgs e)
+        //##################################################################
+        {
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
+            this.Close();
         }
         //#####################################################################
     }

@@ -170,7 +170,7 @@ namespace MaschinenStoppSetup
 
         private void ButtonZurueck_Click(object sender, RoutedEventArgs e)
         {
-
+            this.Close();
         }
 
         private void ExpanderRW_Expanded(object sender, RoutedEventArgs e)

@@ -45,8 +45,6 @@ namespace DeviceStandIn
         public const int CMD_PORT = 7030, UPGRADE_PORT = 7040, SETTINGS_PORT = 12100, HTTP_PORT = 45623;
         public readonly List<Device> Devices = new List<Device>();
         private readonly string listenAddress;
-        private readonly List<IDisposable> sockets = new List<IDisposable>();
-        private readonly List<HttpListener> listeners = new List<HttpListener>();
 
         public StandIn(string devicesFile, string listenAddress = "127.0.0.1")
         {
@@ -61,21 +59,14 @@ namespace DeviceStandIn
             }
         }
 
-        public Device Find(string id)
-        {
-            return Devices.FirstOrDefault(d => d.Id == id);
-        }
-
         public void Start()
         {
             UdpClient commands = new UdpClient(new IPEndPoint(IPAddress.Parse(listenAddress), CMD_PORT));
-            sockets.Add(commands);
             Background(() => ReceiveCommands(commands, Devices));
             foreach (Device device in Devices)
             {
                 IPAddress address = IPAddress.Parse(device.Address);
                 device.Udp = new UdpClient(new IPEndPoint(address, CMD_PORT));
-                sockets.Add(device.Udp);
                 Device d = device;
                 Background(() => ReceiveCommands(d.Udp, new[] { d }));
                 Listen(address, UPGRADE_PORT, client => Upgrade(d, client));
@@ -83,15 +74,8 @@ namespace DeviceStandIn
                 HttpListener http = new HttpListener();
                 http.Prefixes.Add("http://" + device.Address + ":" + HTTP_PORT + "/");
                 http.Start();
-                listeners.Add(http);
                 Background(() => ServeFiles(d, http));
             }
-        }
-
-        public void Stop()
-        {
-            foreach (IDisposable s in sockets) s.Dispose();
-            foreach (HttpListener l in listeners) l.Close();
         }
 
         private static void Background(ThreadStart body)
@@ -103,7 +87,6 @@ namespace DeviceStandIn
         {
             TcpListener listener = new TcpListener(address, port);
             listener.Start();
-            sockets.Add(new Closer(listener.Stop));
             Background(() =>
             {
                 while (true)
@@ -112,13 +95,6 @@ namespace DeviceStandIn
                     Background(() => { using (client) serve(client); });
                 }
             });
-        }
-
-        private class Closer : IDisposable
-        {
-            private readonly Action close;
-            public Closer(Action close) { this.close = close; }
-            public void Dispose() { close(); }
         }
 
         // ---- UDP 7030 ----

@@ -44,11 +44,9 @@ namespace DeviceStandIn
     {
         public const int CMD_PORT = 7030, UPGRADE_PORT = 7040, SETTINGS_PORT = 12100, HTTP_PORT = 45623;
         public readonly List<Device> Devices = new List<Device>();
-        private readonly string listenAddress;
 
-        public StandIn(string devicesFile, string listenAddress = "127.0.0.1")
+        public StandIn(string devicesFile)
         {
-            this.listenAddress = listenAddress;
             foreach (string line in File.ReadAllLines(devicesFile))
             {
                 string[] f = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -61,7 +59,7 @@ namespace DeviceStandIn
 
         public void Start()
         {
-            UdpClient commands = new UdpClient(new IPEndPoint(IPAddress.Parse(listenAddress), CMD_PORT));
+            UdpClient commands = new UdpClient(new IPEndPoint(IPAddress.Loopback, CMD_PORT));
             Background(() => ReceiveCommands(commands, Devices));
             foreach (Device device in Devices)
             {

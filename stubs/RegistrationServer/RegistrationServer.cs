@@ -19,7 +19,6 @@ namespace RegistrationServer
     public class Server
     {
         private readonly Dictionary<string, string> codes = new Dictionary<string, string>();
-        private readonly HashSet<string> issued = new HashSet<string>();
         private readonly HttpListener listener = new HttpListener();
         private long next = DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond;
 
@@ -107,14 +106,7 @@ namespace RegistrationServer
             {
                 return "{\"code\":40002,\"message\":\"hash check failed\"}";
             }
-            string newSerial;
-            lock (issued)
-            {
-                do
-                {
-                    newSerial = "zd" + Convert.ToString(next++, 16);
-                } while (!issued.Add(newSerial));
-            }
+            string newSerial = "zd" + Convert.ToString(next++, 16);
             string time = ((long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds).ToString();
             string hash = Hash(new Dictionary<string, string>
             {

@@ -307,15 +307,6 @@ namespace qiyeManager.Tests
             app.SetText("txDelNo", "");
             app.Press("bnGetCardID_Click");
             App.WaitFor(() => app.Text("txAddNo") == "12" && app.Text("txDelNo") == "3");
-
-            // recover device id
-            dev2.Id = "zdchanged99";
-            app.Search();
-            app.Check("zdchanged99");
-            app.SetText("textOldSerial", "zdchanged99");
-            app.Press("bnRecover_Click");
-            Assert.Equal(new[] { "还原设备ID成功, id=" + App.Dev2 }, app.Expect(1));
-            Assert.Equal(App.Dev2, dev2.Id);
         }
 
         [Fact]

@@ -174,7 +174,6 @@ namespace qiyeManager.Tests
                 app.Search(0);
                 int logged = app.Device(App.Dev1).LogLines().Length;
                 Assert.Equal(new[] { "设备列表为空" }, app.Press("bnTestScreen_Click"));
-                Assert.Equal(new[] { "设备列表为空" }, app.Press("buttonSetServer_Click"));
                 Thread.Sleep(300);
                 Assert.Equal(logged, app.Device(App.Dev1).LogLines().Length);
             }

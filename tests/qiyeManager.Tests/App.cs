@@ -176,18 +176,12 @@ namespace qiyeManager.Tests
                     error = ex.InnerException;
                 }
             }));
-            List<string> messages = Answer(() => call.IsCompleted, files);
+            List<string> messages = AnswerUntil(answered => call.IsCompleted, files);
             if (error != null)
             {
                 throw new Exception(handler + " failed", error);
             }
             return messages;
-        }
-
-        /// <summary>Answers message boxes (OK) and file dialogs (with the given files, in order) until done.</summary>
-        public List<string> Answer(Func<bool> done, params string[] files)
-        {
-            return AnswerUntil(messages => done(), files);
         }
 
         /// <summary>Answers the message boxes that come on their own (after a device's reply) until there were count of them.</summary>
@@ -196,6 +190,7 @@ namespace qiyeManager.Tests
             return AnswerUntil(messages => messages.Count >= count, new string[0]);
         }
 
+        /// <summary>Answers message boxes (OK) and file dialogs (with the given files, in order) until done.</summary>
         private List<string> AnswerUntil(Func<List<string>, bool> done, string[] files)
         {
             List<string> messages = new List<string>();

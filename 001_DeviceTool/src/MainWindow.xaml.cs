@@ -4331,7 +4331,10 @@ namespace DeviceTool
                         }
                     }
 
-                    MainWindowVM.ExpandedMerker[1] = MainWindowVM.ExpandedMerker[1];
+                    if (MainWindowVM.ExpandedMerker.Count > 1)
+                    {
+                        MainWindowVM.ExpandedMerker[1] = MainWindowVM.ExpandedMerker[1];
+                    }
                 }
 
             }
@@ -4650,52 +4653,58 @@ namespace DeviceTool
 
         private void GetDriverVersion()
         {
-            ConnectionOptions options = new ConnectionOptions();
-
-            options.Timeout = TimeSpan.FromSeconds(20);
-            options.Impersonation = ImpersonationLevel.Impersonate;
-
-            ManagementScope scope1 = new ManagementScope("\\\\" + hostname + "\\root\\cimv2", options);
-
-
-            ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_PnPSignedDriver");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope1, query);
-            ManagementObjectCollection queryCollection = searcher.Get();
-            StreamWriter file = new StreamWriter(localappdata + "\\" + "devicedrivers" + MyInstance + "-" + hostname + ".txt", false, Encoding.Default);
-
-            foreach (ManagementObject m in queryCollection)
+            try
             {
-                try
+                ConnectionOptions options = new ConnectionOptions();
+
+                options.Timeout = TimeSpan.FromSeconds(20);
+                options.Impersonation = ImpersonationLevel.Impersonate;
+
+                ManagementScope scope1 = new ManagementScope("\\\\" + hostname + "\\root\\cimv2", options);
+
+
+                ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_PnPSignedDriver");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope1, query);
+                ManagementObjectCollection queryCollection = searcher.Get();
+                StreamWriter file = new StreamWriter(localappdata + "\\" + "devicedrivers" + MyInstance + "-" + hostname + ".txt", false, Encoding.Default);
+
+                foreach (ManagementObject m in queryCollection)
                 {
-                    string mymyDeviceID = "";
-                    string myDriverVersion = "";
-                    string myManufacturer = "";
-
-                    if (m["DeviceID"] != null)
+                    try
                     {
-                        mymyDeviceID = m["DeviceID"].ToString();
+                        string mymyDeviceID = "";
+                        string myDriverVersion = "";
+                        string myManufacturer = "";
+
+                        if (m["DeviceID"] != null)
+                        {
+                            mymyDeviceID = m["DeviceID"].ToString();
+                        }
+
+                        if (m["DriverVersion"] != null)
+                        {
+                            myDriverVersion = m["DriverVersion"].ToString();
+                        }
+
+                        if (m["Manufacturer"] != null)
+                        {
+                            myManufacturer = m["Manufacturer"].ToString();
+                        }
+
+                        if (mymyDeviceID != "" && myDriverVersion != "")
+                        {
+                            file.WriteLine(mymyDeviceID + "||" + myDriverVersion + "||" + myManufacturer);
+                        }
                     }
-
-                    if (m["DriverVersion"] != null)
+                    catch (Exception)
                     {
-                        myDriverVersion = m["DriverVersion"].ToString();
-                    }
-
-                    if (m["Manufacturer"] != null)
-                    {
-                        myManufacturer = m["Manufacturer"].ToString();
-                    }
-
-                    if (mymyDeviceID != "" && myDriverVersion != "")
-                    {
-                        file.WriteLine(mymyDeviceID + "||" + myDriverVersion + "||" + myManufacturer);
                     }
                 }
-                catch (Exception)
-                {
-                }
+                file.Close();
             }
-            file.Close();
+            catch (Exception)
+            {
+            }
         }
 
         private string GetDriverVersionForDevice(string MyDeviceID)
@@ -4743,107 +4752,113 @@ namespace DeviceTool
 
         private void GetOsVersion()
         {
-            ConnectionOptions options = new ConnectionOptions();
-
-            options.Timeout = TimeSpan.FromSeconds(20);
-            options.Impersonation = ImpersonationLevel.Impersonate;
-
-            ManagementScope scope1 = new ManagementScope("\\\\" + hostname + "\\root\\cimv2", options);
-
-
-            //Query system for Operating System information
-            ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_OperatingSystem");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope1, query);
-            ManagementObjectCollection queryCollection = searcher.Get();
-            foreach (ManagementObject m in queryCollection)
+            try
             {
-                try
+                ConnectionOptions options = new ConnectionOptions();
+
+                options.Timeout = TimeSpan.FromSeconds(20);
+                options.Impersonation = ImpersonationLevel.Impersonate;
+
+                ManagementScope scope1 = new ManagementScope("\\\\" + hostname + "\\root\\cimv2", options);
+
+
+                //Query system for Operating System information
+                ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_OperatingSystem");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope1, query);
+                ManagementObjectCollection queryCollection = searcher.Get();
+                foreach (ManagementObject m in queryCollection)
                 {
-                    string myCaption = "";
-                    string myBuildNumber = "";
-
-                    if (m["Caption"] != null)
+                    try
                     {
-                        myCaption = m["Caption"].ToString();
-                    }
+                        string myCaption = "";
+                        string myBuildNumber = "";
 
-                    if (m["BuildNumber"] != null)
-                    {
-                        myBuildNumber = m["BuildNumber"].ToString();
-                    }
-
-                    if (myCaption.Contains(" 10 "))
-                    {
-                        switch (myBuildNumber)
+                        if (m["Caption"] != null)
                         {
-                            case "19044":
-                                myBuildNumber = "(21H2)";
-                                break;
-
-                            case "19043":
-                                myBuildNumber = "(21H1)";
-                                break;
-
-                            case "19042":
-                                myBuildNumber = "(20H2)";
-                                break;
-
-                            case "19041":
-                                myBuildNumber = "(20H1)";
-                                break;
-
-                            case "18363":
-                                myBuildNumber = "(1909)";
-                                break;
-
-                            case "18305":
-                                myBuildNumber = "(1903)";
-                                break;
-
-                            case "17763":
-                                myBuildNumber = "(1809)";
-                                break;
-
-                            case "17134":
-                                myBuildNumber = "(1803)";
-                                break;
-
-                            case "16299":
-                                myBuildNumber = "(1709)";
-                                break;
-
-                            case "15063":
-                                myBuildNumber = "(1703)";
-                                break;
-
-                            case "14393":
-                                myBuildNumber = "(1607)";
-                                break;
-
-                            case "10586":
-                                myBuildNumber = "(1511)";
-                                break;
-
-                            case "10240":
-                                myBuildNumber = "(1507)";
-                                break;
-
-                            default:
-                                myBuildNumber = "(Build: " + myBuildNumber + ")";
-                                break;
+                            myCaption = m["Caption"].ToString();
                         }
+
+                        if (m["BuildNumber"] != null)
+                        {
+                            myBuildNumber = m["BuildNumber"].ToString();
+                        }
+
+                        if (myCaption.Contains(" 10 "))
+                        {
+                            switch (myBuildNumber)
+                            {
+                                case "19044":
+                                    myBuildNumber = "(21H2)";
+                                    break;
+
+                                case "19043":
+                                    myBuildNumber = "(21H1)";
+                                    break;
+
+                                case "19042":
+                                    myBuildNumber = "(20H2)";
+                                    break;
+
+                                case "19041":
+                                    myBuildNumber = "(20H1)";
+                                    break;
+
+                                case "18363":
+                                    myBuildNumber = "(1909)";
+                                    break;
+
+                                case "18305":
+                                    myBuildNumber = "(1903)";
+                                    break;
+
+                                case "17763":
+                                    myBuildNumber = "(1809)";
+                                    break;
+
+                                case "17134":
+                                    myBuildNumber = "(1803)";
+                                    break;
+
+                                case "16299":
+                                    myBuildNumber = "(1709)";
+                                    break;
+
+                                case "15063":
+                                    myBuildNumber = "(1703)";
+                                    break;
+
+                                case "14393":
+                                    myBuildNumber = "(1607)";
+                                    break;
+
+                                case "10586":
+                                    myBuildNumber = "(1511)";
+                                    break;
+
+                                case "10240":
+                                    myBuildNumber = "(1507)";
+                                    break;
+
+                                default:
+                                    myBuildNumber = "(Build: " + myBuildNumber + ")";
+                                    break;
+                            }
+                        }
+                        else
+                        {
+                            myBuildNumber = "(Build: " + myBuildNumber + ")";
+                        }
+
+                        gl_OperatingSystem = myCaption + " " + myBuildNumber;
+
                     }
-                    else
+                    catch (Exception)
                     {
-                        myBuildNumber = "(Build: " + myBuildNumber + ")";
                     }
-
-                    gl_OperatingSystem = myCaption + " " + myBuildNumber;
-
                 }
-                catch (Exception)
-                {
-                }
+            }
+            catch (Exception)
+            {
             }
         }
 

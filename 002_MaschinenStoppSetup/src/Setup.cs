@@ -111,11 +111,12 @@ namespace MaschinenStoppSetup
 
         /// <summary>
         /// dispatcherTimer_Tick
-        /// shows the start dialog, then makes the main window visible and stops the timer
+        /// stops the timer, shows the start dialog, then makes the main window visible
         /// </summary>
         private void dispatcherTimer_Tick(object sender, EventArgs e)
         //################################################################################
         {
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
             StartDlgBox dlg = new StartDlgBox();
 
 
@@ -125,7 +126,6 @@ namespace MaschinenStoppSetup
                 bool? result = dlg.DialogResult.Value;
             }
             this.Visibility = System.Windows.Visibility.Visible;
-            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
         }
         //################################################################################
 

@@ -580,18 +580,18 @@ namespace qiyeManager
         {
             if (msg.Msg == MESSAGE_RCV)
             {
-                string value = Marshal.PtrToStringAnsi(msg.LParam);
-                string ip = Marshal.PtrToStringAnsi(msg.WParam);
+                string ip = Marshal.PtrToStringAnsi(msg.LParam);
+                string value = Marshal.PtrToStringAnsi(msg.WParam);
 
                 if (textBoxLog.TextLength > 4096)
                 {
                     ClearLog();
                 }
                 Log(DateTime.Now.ToString() + " 接收：");
-                Log("   " + ip);
-                Log("   from " + value);
+                Log("   " + value);
+                Log("   from " + ip);
 
-                DelReply(value, ip);
+                DelReply(ip, value);
                
             }else if(msg.Msg == MESSAGE_LOG)
             {

@@ -22,7 +22,7 @@ namespace qiyeManager.Tests
     /// registration-server stand-ins. Handlers are called on the window's thread as its buttons call
     /// them; message boxes and file dialogs are answered as a user would.
     /// </summary>
-    public class App
+    public class App : IDisposable
     {
         public const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         public const string Dev1 = "zd8516a001", Dev2 = "zd518b002";
@@ -82,6 +82,16 @@ namespace qiyeManager.Tests
                     AtStart[box] = ((Control)Field(box)).Text;
                 }
             });
+        }
+
+        /// <summary>
+        /// Unloading the test domain at the end of the run aborts the window's thread; an abort while it handles
+        /// a message makes Mono exit the application, and FormClosing would end the test host before the
+        /// last results are out.
+        /// </summary>
+        public void Dispose()
+        {
+            Form.FormClosing -= (FormClosingEventHandler)Delegate.CreateDelegate(typeof(FormClosingEventHandler), Form, typeof(FormMain).GetMethod("Form2_FormClosing", All));
         }
 
         public void StartRegistration()

@@ -1,1007 +1,732 @@
-using module_lib;
+using Microsoft.Win32;
 using System;
-using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.NetworkInformation;
+using System.Net.Http;
 using System.Net.Sockets;
-using System.Net.WebSockets;
-using System.Reflection.Emit;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
-using qiyeManager;
-
-using System.Text;
-using System.Net;
-using System.Net.Sockets;
-
-using System.Drawing;
-using System.Drawing.Imaging;
-using System.Drawing.Printing;
-using System.Runtime.InteropServices;
-using qiyeManager;
 using System.Web.Script.Serialization;
-using zdDeviceTool;
-
+using System.Net.NetworkInformation;
+using System.Timers;
 
 namespace qiyeManager
 {
     public partial class FormMain : Form
     {
-        /**
-        * 申请设备的id
-        */
-        private void SetNewDeviceID(string strSerial ) 
+        string iniFileName;
+        [DllImport("User32.dll", EntryPoint = "SendMessage")]
+        static extern IntPtr SendMessage(int hWnd, int msg, IntPtr wParam, IntPtr lParam);
+        [DllImport("User32.dll", EntryPoint = "FindWindow")]
+        static extern int FindWindow(string lpClassName, string lpWindowName);
+        [System.Runtime.InteropServices.DllImport("User32.dll")]
+        public static extern IntPtr FindWindowEx(IntPtr hwndParent, IntPtr hwndChildAfter, string lpClassName, string lpWindowName);
+        public const string BROADCAST_IP = "192.168.1.255";
+        public const int SERVER_RECV_PORT = 7030;
+        public const int SERVER_SEND_PORT = 7040;
+
+        private UdpClient m_udp_client;
+        private  Dictionary<string, List<string>> mapRecvArray = new Dictionary<string, List<string>>();
+        private  Dictionary<string, IPEndPoint> mapIPPoint = new Dictionary<string, IPEndPoint>();
+        private int m_iListIndex;
+        private bool m_bStartServer;
+        private bool m_bStarTimeCheck;
+        private Dictionary<string, Dictionary<string, string>> mapBnt = new Dictionary<string, Dictionary<string, string>>();
+        private Dictionary<string, string> mapIDAndIP = new Dictionary<string, string>();
+        private int iAlarmOnOff = 1;
+        private int downloadPicNum = 0;
+
+        private readonly ListViewColumnSorter lvwColumnSorter;
+        private  string tabPage1_Text;
+        private bool AllInVersion = false;
+
+        private string lastPath = "";
+        private int MESSAGE_RCV = 0x1701;
+        private int MESSAGE_LOG = 0x1703;
+        private int MESSAGE_CHECK_BURN_LIST = 0x1704;
+        //老化模拟传感器发生改变
+        private int MESSAGE_SENSOR_CHECK = 0x1705;
+        private int MESSAGE_UPGRADE_MSG = 0x1706;
+        //发送文件的当前百分比
+        private int MESSAGE_SEND_FILE_MSG = 0x1707;
+        private int MESSAGE_RCV_FILE_MSG = 0x1708;
+        private int MESSAGE_SHOW_ERROR_MSG = 0x1709;
+        private IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(GetLocalBroadcastIp(FormMain.sGlobelLocalIP)), SERVER_RECV_PORT);
+        private bool m_bSensorThreadRun = false;
+
+        private byte[] streamData;
+        private int TCP_UPGRADE_HEAD = 0x88;
+        private int TCP_UPGRADE_FILE = 0x89;
+        private int TCP_UPGRADE_END = 0x8A;
+        private int TCP_UPGRADE_RESULT = 0x8B;
+        private const int SEND_LEN = 1024*1000;
+
+        private  Dictionary<string, object> m_mapRoot = new Dictionary<string, object>();
+
+        static string testLogoString = null;
+
+        private string FORM_MAIN_NAME = "qiyeManager";
+        public static string sGlobelLocalIP = "";
+        public static string sIgnoreLocalIpList = "";
+        public static bool bGlobalBroadcastEnable;
+        private string sIgnoreDeviceIpList = "";
+        private string sDeviceIdSelectList = "";
+        private string sDeviceTypeList = "";
+        private Mutex mutex = new Mutex();
+        private JavaScriptSerializer m_serializer = new JavaScriptSerializer();
+        private JavaScriptSerializer m_seriallize = new JavaScriptSerializer();
+        private string m_strKey = "zdDeviceTool_qiyeManager_key_hex";
+
+        private IContainer components;
+        private TabControl tabMain;
+        private TabPage tabPageXMDeviceList;
+        private ListView deviceListview;
+        private Button BnSearchDevice;
+        private ColumnHeader columnDeviceID;
+        private CheckBox checkBoxAll;
+        private Label label2;
+        private Label label3;
+        private GroupBox groupBox1;
+        private GroupBox groupBox2;
+        private Label label4;
+        private Label label5;
+        private Label label6;
+        private Label label7;
+        private Button buttonSetServer;
+        private Button buttonSetNet;
+        private TextBox textBoxDNS;
+        private TextBox textBoxGateway;
+        private TextBox textBoxMask;
+        private TextBox textBoxPsw;
+        private TextBox textBoxServerAddr;
+        private CheckBox checkBoxAuto;
+        private TextBox textBoxLog;
+        private TextBox textBoxIP;
+        private Label label1;
+        private TabControl tabControl1;
+        private TabPage tabPage1;
+        private TabPage tabPageBurn;
+        private TabPage tabPageUpgrade;
+        private ColumnHeader columnDescrip;
+        private ColumnHeader columnDeviceType;
+        private ColumnHeader columnIP;
+        private ColumnHeader columnServer;
+        private Button bnBurnScreen;
+        private TextBox textBoxBurnLog;
+        private Button buttonReset;
+        private Button bnTestCloseDoor;
+        private Button bnTestDoorOpen;
+        private Button bntestSensor0;
+        private Button bnTestScreen;
+        private Button buttonUpdate;
+        private GroupBox groupBox3;
+        private GroupBox groupBox4;
+        private Button bnClearLog;
+        private Button buttonOpenAutoScreen;
+        private TabPage tabPageDeviceID;
+        private TextBox textNewSerial;
+        private Label label9;
+        private TextBox textOldSerial;
+        private Label label8;
+        private Button bnGetSerial;
+        private Button bnSaveKeyFile;
+        private GroupBox groupBox5;
+        private TextBox textKeyCode;
+        private Label label12;
+        private TextBox textKeyUser;
+        private Label label11;
+        private Button bnLoadKeyFile;
+        private GroupBox groupBox6;
+        private Button bnWrite2Device;
+        private Button bnRecover;
+        private Label label13;
+        private Button bnScan;
+        private TextBox textFilePath;
+        private TextBox textUplog;
+        private Label label14;
+        private TabPage tabPagePrint;
+        private Button bnPrint;
+        private Label label10;
+        private ComboBox combPrintDevice;
+        private Button bnRefesh;
+        private TextBox textModelPath;
+        private Label label17;
+        private Button bnImportPrintModel;
+        private Label label15;
+        private TextBox textBoxDeviceID;
+        private ColumnHeader columnPswd;
+        private TextBox textUpdateDeviceIDList;
+        private TabPage tabPageLight;
+        private Button bnLightSet;
+        private TextBox textLight;
+        private Label label16;
+        private Label label18;
+        private TextBox textVolume;
+        private Button bnSetVolume;
+        private TabPage tabPageQiye;
+        private TextBox txQRURL;
+        private Label label19;
+        private TextBox txSecreteNo;
+        private Label label20;
+        private Button BnSet;
+        private TextBox textBoxDeviceSerial;
+        private Label label21;
+        private ColumnHeader columnChangeID;
+        private Button bnClearSet;
+        private Button button1;
+        private TabPage tabPageDeviceLog;
+        private Button bnGetDeviceLog;
+        private TextBox txDeviceLog;
+        private TabPage tabPageCard;
+        private TextBox txAddNo;
+        private Label label22;
+        private Label label23;
+        private TextBox txDelNo;
+        private Button bnSetCardID;
+        private Button bnGetCardID;
+        private Button button2;
+        private TabPage tabPageMac;
+        private Button burnmac;
+        private TextBox textBox1;
+        private TabPage tabPageDebug;
+        private Button button3;
+        private Button button4;
+        private Button button5;
+        private ColumnHeader columnMac;
+        private Button buttonLedG;
+        private Button buttonLedR;
+        private Button buttonLedW;
+        private Button buttonLedWRGB;
+        private Button buttonScreenSaver;
+        private Label label24;
+        private TextBox textLedW;
+        private Button bnLightLedW;
+        private Label label_IP;
+        private TabPage tabPage2;
+        private TextBox textBoxIgnoreDeviceIpList;
+        private Button buttonCleanLog;
+        private Label label26;
+        private Label label25;
+        private TextBox textBoxDeviceTypeList;
+        private ToolTip toolTip1;
+        private Button buttonFilterSave;
+        private TextBox textBoxIgnoreLocalIpList;
+        private Label label27;
+        private CheckBox checkBoxAutoNewest;
+        private Button buttonTest;
+        private Label label28FwName;
+        private Button buttonReboot;
+        private CheckBox checkBoxMD5;
+        private Label labelMD5;
+        private Label labelFileModifyTime;
+        private Button buttonEXE;
+        private Button buttonAlarm;
+        private TextBox textBoxServerPort;
+        private Label label28;
+        private ColumnHeader columnPort;
+        private ComboBox comboBoxIP;
+        private TextBox textBoxWifiPswd;
+        private TextBox textBoxWifiName;
+        private Label label30;
+        private Label label29;
+        private Button buttonWifiSet;
+        private Button buttonAlarmOFF;
+        private Button buttonAlarmON;
+        private Button buttonBtMacBind;
+        private TextBox textBoxBtLockMac;
+        private Label label31;
+        private Button btn_bodyradar;
+        private TextBox textBox_BodyRadar;
+        private Label label32;
+        private Button btn_BodyRaday_2;
+        private TextBox textBox_BodyRadar2;
+        private Label label33;
+        private Button BTIN_LOCK_RESET;
+
+        public FormMain()
         {
-            // 0. 校验序列号
-            string strOldSerial = strSerial;
-            if (strOldSerial.Length == 0)
-            {
-                AddDeviceIDUpdateListAddItem("失败", "设备序列号为空", strOldSerial);
-                return;
-            }
-
-
-            // 获取key
-            string strToken = ReadFromKeyFile();
-
-            if (strToken.Length == 0) return;
-
-            Dictionary<string, object> jsonKey = m_serializer.Deserialize <Dictionary<string, object>>(strToken);
-
-            // 1. 首先请求获取到一个id。
-            Dictionary<string, string> map = new Dictionary<string, string>();
-            // 2. 构造一个request。
-            // serial 设备序列号 
-            // time 时间戳
-            // code 授权码
-            // hash:md5(sort(type,serial,time,user,code))
-            map["type"] = "1";  // 客户端对接的方式
-            map["serial"] = strOldSerial;
-
-            TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            map["time"] = Convert.ToInt64(ts.TotalSeconds).ToString();
-            map["user"] = jsonKey["user"].ToString();
-            map["code"] = jsonKey["code"].ToString();
-
-            var item = from o in map orderby o.Key select o;
-
-            String strSha = http_build_query(item.ToDictionary(o => o.Key, p => p.Value));
-
-
-            MD5 md5Hash = MD5.Create();
-            // Convert the input string to a byte array and compute the hash.
-            byte[] data = md5Hash.ComputeHash( Encoding.Default.GetBytes(strSha));
-
-            string hsha = null;
-            // Loop through each byte of the hashed data 
-            // and format each one as a hexadecimal string.
-            for (int i = 0; i < data.Length; i++)
-            {
-                hsha += data[i].ToString("x2");
-            }
-
-            map["hash"] = hsha;
-
-            string strReply = Routine.RegisterDevice(map);
-            Log("strReply:" + strReply);
-
-            Dictionary<string, object> outer = 
-                        m_serializer.Deserialize<Dictionary<string, object>>(strReply);
-            if ((Int32) outer["code"] != 20000 )
-            {
-                AddDeviceIDUpdateListAddItem("失败", 
-                            outer["message"].ToString(), strOldSerial);
-                return;
-            }
-            Dictionary<string, object> inner = 
-                        (Dictionary<string, object>) outer["data"];
-
-            Dictionary<string, string> mapVerify = new Dictionary<string, string>();
-            mapVerify["serial"] = inner["serial"].ToString();
-            mapVerify["time"] = inner["time"].ToString();
-            mapVerify["code"] = jsonKey["code"].ToString();
-            mapVerify["longserial"] = strOldSerial;
-            mapVerify["user"] = jsonKey["user"].ToString();
-            var itemVerify = from o in mapVerify orderby o.Key select o;
-            String strInerSha = http_build_query(itemVerify.ToDictionary(o => o.Key, p => p.Value));
-            byte[] input = Encoding.Default.GetBytes(strInerSha);
-            byte[] dataHash = md5Hash.ComputeHash(input);
-            string strHashInner = null;
-            for (int i = 0; i < dataHash.Length; i++)
-            {
-                strHashInner += dataHash[i].ToString("x2");
-            }
-            if (inner["hash"].ToString() != strHashInner)
-            {
-                Log("requesthash:" + inner["hash"].ToString());
-                Log("verifyhash:" + strHashInner);
-                AddDeviceIDUpdateListAddItem("失败", 
-                            "返回值验证失败",
-                            strOldSerial);
-                return;
-            }
-            string strNewSerial = inner["serial"].ToString();
-            if (strOldSerial.Length == 0 || strNewSerial.Length == 0)
-            {
-                AddDeviceIDUpdateListAddItem("失败", 
-                            "原序列号或者新序列号为空", strOldSerial);
-                return;
-            }
-            string strCmd = "Factory: set device id, id=" + strOldSerial + " new_serial="+strNewSerial+ " over";
-            Console.WriteLine("发送:" + strCmd);
-            byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-            UDPSend(byteSend, byteSend.Length);
-
+            FORM_MAIN_NAME += "        V1.0." + GetCompileVersion();
+            InitializeComponent();
+            lvwColumnSorter = new ListViewColumnSorter();
+            tabPage1_Text =tabPage1.Text;
+            labelMD5.Text = "";
+            labelFileModifyTime.Text = "";
         }
-        private void bnRecover_Click(object sender, EventArgs e)
-        {
-            if (deviceListview.Items.Count == 0)
-            {
-                MessageBox.Show("设备列表为空");
-                return;
-            }
 
-            if (textOldSerial.Text.Length == 0)
-            {
-                MessageBox.Show("请选择设备");
-                return;
-            }
-            string strCmd = "Factory: recover device id, id=" + textOldSerial.Text + " over";
-            Console.WriteLine("发送:" + strCmd);
-            byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-            UDPSend(byteSend, byteSend.Length);
+        private string GetCompileVersion()
+        {
+            DateTime dt = Convert.ToDateTime(File.GetLastWriteTime(this.GetType().Assembly.Location).ToString());
+            string str = (dt.Year - 2000).ToString() + "." + dt.DayOfYear.ToString();
+            return str;
         }
 
-        private void bnScan_Click(object sender, EventArgs e)
+        public bool HttpDownload(string url, string path)
         {
-            OpenFileDialog open = new OpenFileDialog();
-            open.Multiselect = false;	//单选
-            open.Title = "请选择升级文件";
-            open.Filter = "升级文件(*.bin;*.pkg)|*.bin;*.pkg|(*.bin)|*.bin|(*.pkg)|*.pkg";
-            if (open.ShowDialog() == DialogResult.OK)
+            //临时文件夹文件
+            string tempPath = Path.GetDirectoryName(path) + @"\tempbsfolder";
+            Directory.CreateDirectory(tempPath);  //创建临时文件目录
+            string tempFile = tempPath + @"\" + Path.GetFileName(path) + ".temp"; //临时文件
+
+            if (File.Exists(tempFile))
             {
-                string fileName = open.FileName;
-                if (!File.Exists(fileName))
+                File.Delete(tempFile);    //存在则删除
+            }
+
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+
+            try
+            {
+                FileStream fs = new FileStream(tempFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                //网络请求
+                System.Net.WebRequest webres = System.Net.WebRequest.Create(url) as HttpWebRequest;
+                //获取相应
+                System.Net.WebResponse ress = webres.GetResponse() as HttpWebResponse;
+                //获取网络流
+                Stream responseStream = ress.GetResponseStream();
+                byte[] bArr = new byte[1024];
+                int size = responseStream.Read(bArr, 0, bArr.Length);
+                while (size > 0)
                 {
-                    return;
+                    fs.Write(bArr, 0, size);
+                    size = responseStream.Read(bArr, 0, bArr.Length);
                 }
-                textFilePath.Text = fileName;
-                IniFunc.setString("升级","文件路径", textFilePath.Text, iniFileName);
-                show_file_info();
+                fs.Close();
+                responseStream.Close();
+
+                File.Move(tempFile, path);		//临时文件转换为正式文件
+                Directory.Delete(tempPath);		//删除临时文件夹
+                return true;
             }
-
-        }
-
-        private void bnRefesh_Click(object sender, EventArgs e)
-        {
-            combPrintDevice.Items.Clear();
-            for (int i = 0; i < PrinterSettings.InstalledPrinters.Count; i++)
-            { 
-                combPrintDevice.Items.Add(PrinterSettings.InstalledPrinters[i]);
-            }
-            combPrintDevice.SelectedIndex = 0;
-        }
-
-        private void bnImportPrintModel_Click(object sender, EventArgs e)
-        {
-            OpenFileDialog open = new OpenFileDialog();
-            open.Multiselect = false;	//单选
-            open.Title = "请选择模板文件";
-            open.Filter = "模板文件(*.xlp)|*.xlp";
-            if (open.ShowDialog() == DialogResult.OK)
+            catch (Exception e)
             {
-                string fileName = open.FileName;
-                if (!File.Exists(fileName))
-                {
-                    return;
-                }
-                textModelPath.Text = fileName;
-                File.Copy(fileName, @"./model.xlp", true);
+                Console.WriteLine(e.ToString());
+                return false;
             }
 
-            IniFunc.setString("标签打印","打印模板", textModelPath.Text, iniFileName);
         }
 
-        private void textPrintSpeed_KeyPress(object sender, KeyPressEventArgs e)
+        private void ThreadRecvUDP()
         {
-            if (e.KeyChar == (char)8)
-                return;
-            if (char.IsDigit(e.KeyChar) == true)
-                return;
-            e.Handled = true;
-        }
-
-        private void textBlackLevel_KeyPress(object sender, KeyPressEventArgs e)
-        {
-            if (e.KeyChar == (char)8)
-                return;
-            if (char.IsDigit(e.KeyChar) == true)
-                return;
-            e.Handled = true;
-        }
-        private void ReadXLPFile(string strFileName)
-        {
-            FileStream fstream = new FileStream(strFileName, FileMode.Open);
-            BinaryReader reader = new BinaryReader(fstream);
-            string strFile = Encoding.Default.GetString(reader.ReadBytes((int)reader.BaseStream.Length));
-
-            Dictionary<string, object> mapRoot = new Dictionary<string, object>(); 
-
-            int nBeginPos = strFile.IndexOf("object");
-            int nEndPos = strFile.LastIndexOf("end");
-
-            string strContent = strFile.Substring(nBeginPos, nEndPos - nBeginPos);
-
-            int nFirstReturnPos = strContent.IndexOf("\r\n");
-
-            string[] spell = strFile.Substring(0, nFirstReturnPos).Split(' ');
-
-            mapRoot["type"] = spell[1];
-
-            // jump over first line. 
-            strContent = strContent.Substring(nFirstReturnPos +2, strContent.Length - nFirstReturnPos - 2);
-
-            int nChildBeginPos = strContent.IndexOf("object");
-            int nChildEndPos = strContent.LastIndexOf("end") + 3;
-
-            string childstr = strContent.Substring(nChildBeginPos, nChildEndPos - nChildBeginPos);
-
-            strContent = strContent.Substring(0, nChildBeginPos).Replace("\n",string.Empty);
-             
-            string[] items = strContent.Split('\r');
-
-            foreach (var item in items)
+            int hWnd;
+            hWnd = FindWindow(null, FORM_MAIN_NAME);
+            Console.WriteLine("ThreadRecvUDP Exit here, sGlobelLocalIP = " + sGlobelLocalIP);
+            while (m_bStartServer)
             {
-                string nameValue = item.Replace(" ",string.Empty);
-
-                if (nameValue.Length == 0)
+                Console.WriteLine("ThreadRecvUDP running.....");
+                endpoint = new IPEndPoint(IPAddress.Parse(GetLocalBroadcastIp(FormMain.sGlobelLocalIP)), SERVER_RECV_PORT);
+                try
                 {
-                    continue;
+                    Byte[] recv = m_udp_client.Receive(ref endpoint);
+                    String value = Encoding.Default.GetString(recv);
+
+                    mutex.WaitOne();
+                    if (!mapRecvArray.ContainsKey(endpoint.Address.ToString()))
+                    {
+                        mapRecvArray[endpoint.Address.ToString()] = new List<string>();
+                    }
+                    mapRecvArray[endpoint.Address.ToString()].Add(value);
+                    mapIPPoint[endpoint.Address.ToString()] = endpoint;
+                    Console.WriteLine("\r\n===>" + endpoint.Address.ToString() + ":" + value);
+                    if (hWnd > 0)
+                    {
+                        SendMessage(hWnd, MESSAGE_RCV, Marshal.StringToHGlobalAnsi(value), Marshal.StringToHGlobalAnsi(endpoint.Address.ToString()));
+                    }
+                    mutex.ReleaseMutex();
                 }
-
-                string[] pp = nameValue.Split('=');
-
-                if (pp.Length == 2)
+                catch (SocketException e)
                 {
-                    var name1 = pp[0];
-                    var value2 = pp[1];
-                    mapRoot[name1] = value2;
+                    Console.WriteLine(e.ToString());
                 }
             }
+            Console.WriteLine("ThreadRecvUDP Exit here");
+        }
 
-            ArrayList lstChild = new ArrayList();
-            while (childstr.Length > 0)
-            { 
-                Dictionary<string, object> mapOneChild = new Dictionary<string, object>();
-                int nBegin = childstr.IndexOf("object");
-                int nEnd = childstr.IndexOf("end") +3;
-                if (nEnd == 0)
+        public static byte[] GetKey(string pwd)
+        {
+            for (; pwd.Length < 32; pwd += "0");
+            pwd = pwd.Substring(0, 32);
+            return Encoding.UTF8.GetBytes(pwd);
+
+        }
+        //AES加密
+        public static string AesEncrypt(string str, string key)
+        {
+            if (string.IsNullOrEmpty(str)) return null;
+            Byte[] toEncryptArray = Encoding.UTF8.GetBytes(str);
+            RijndaelManaged rm = new RijndaelManaged
+            {
+                Key = GetKey(key),
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
+            };
+            ICryptoTransform cTransform = rm.CreateEncryptor();
+            Byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            return Convert.ToBase64String(resultArray, 0, resultArray.Length);
+        }
+
+        //AES解密
+        public static string AesDecrypt(string str, string key)
+        {
+            if (string.IsNullOrEmpty(str)) return null;
+            Byte[] toEncryptArray = Convert.FromBase64String(str);
+            RijndaelManaged rm = new RijndaelManaged
+            {
+                Key = GetKey(key),
+                Mode = CipherMode.ECB,
+                Padding = PaddingMode.PKCS7
+            };
+            ICryptoTransform cTransform = rm.CreateDecryptor();
+            Byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+            return Encoding.UTF8.GetString(resultArray);
+        }
+        private void ThreadSensorTest()
+        {
+            int hWnd;
+            hWnd = FindWindow(null, FORM_MAIN_NAME);
+            while (true)
+            {
+                if(m_bSensorThreadRun && hWnd>0)
                 {
+                    SendMessage(hWnd, MESSAGE_SENSOR_CHECK, new IntPtr(0), IntPtr.Zero);
+                }
+                Thread.Sleep(5000);
+            }
+        }
+
+
+        private bool IsOnline(TcpClient c)
+        {
+            return !(c.Client.Poll(1000, SelectMode.SelectRead) && c.Client.Available == 0) && c.Client.Connected;
+        }
+
+        private void ThreadTCPReading(object obj)
+        {
+            Socket socket=obj as Socket;
+            int hWnd=FindWindow(null,FORM_MAIN_NAME);
+            byte[] head = new byte[4];
+            string x;
+            while (socket.Connected)
+            {
+                try
+                {
+                    int retLen = socket.Receive(head, 4, SocketFlags.None);
+                    if(retLen < 0)
+                    {
+                        break;
+                    }
+                    int len = BitConverter.ToInt32(head, 0);
+                    byte[] recv = new byte[len - 4];
+                    retLen = socket.Receive(recv, len - 4, SocketFlags.None);
+                    if (retLen < 0)
+                    {
+                        break;
+                    }
+
+                    string value = Encoding.Default.GetString(recv);
+                    SendMessage(hWnd, MESSAGE_UPGRADE_MSG, Marshal.StringToHGlobalAnsi(value), IntPtr.Zero);
+                    Dictionary<String, Object> root = (Dictionary<String, Object>)m_serializer.Deserialize<Dictionary<String, Object>>(value);
+                    string serialid = root["serial"].ToString();
+                    int error = (System.Int32)root["err"];
+                    int process = (System.Int32)root["process"];
+                    x = root["msg"].ToString();
+                    if(process == 100 || x == "upgrade finished")
+                    {
+                        socket.Close();
+                        break;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("空间名：" + e.Source + "；\n方法名：" + e.TargetSite + "\n故障点：" + e.StackTrace.Substring(e.StackTrace.LastIndexOf("\\") + 1, e.StackTrace.Length - e.StackTrace.LastIndexOf("\\") - 1) + "\n错误提示：" + e.Message);
                     break;
                 }
-                var oneChild = childstr.Substring(nBegin, nEnd - nBegin);
-                childstr = childstr.Substring(nEnd, childstr.Length - nEnd);
-
-                int nType = oneChild.IndexOf("\r\n");
-                string[] typeRow = oneChild.Substring(0, nType).Replace(" ", string.Empty).Split(':');
-
-                mapOneChild["type"] = typeRow[1];
-
-                int nStart = nType + 2;
-
-                int nEndPos1 = oneChild.IndexOf("end");
-
-                var otherRow = oneChild.Substring(nStart, nEndPos1 - nStart);
-                var otherItems = otherRow.Split('\n');
-                foreach (var item in otherItems)
-                {
-                    var nameValue = item.Replace(" ", string.Empty);
-                    nameValue = nameValue.Replace("\r", string.Empty);
-                    if (nameValue.Length == 0)
-                    {
-                        continue;
-                    }
-
-                    string[] pp = nameValue.Split('=');
-
-                    if (pp.Length == 2)
-                    {
-                        var name1 = pp[0];
-                        var value2 = pp[1];
-                        mapOneChild[name1] = value2;
-                    }
-                }
-
-                lstChild.Add(mapOneChild);
+                
             }
-
-            mapRoot["childs"] = lstChild;
-            m_mapRoot = mapRoot;
-            reader.Close();
+            socket.Close();
+            Console.WriteLine("thread quit");
         }
 
-        private uint get_ec_level(string strData)
-        { 
-            string strResult = strData.Substring(1, 1);
-            return uint.Parse(strResult);
-        }
-
-        private uint get_size(string strData)
-        { 
-            string[] strSpellSizeECInfo = strData.Split('_');
-            if (strSpellSizeECInfo.Length != 2)
-                return 0;
-
-            return uint.Parse(strSpellSizeECInfo[0].Replace("S", string.Empty));
-        }
-        
-        private string unicode_to_charactor(string strUnicode)//处理XML文件中的UNICODE码，返回可以显示的中文字符
+        private bool getAllStreamFromFile(string path)
         {
-                string czText = "";
-
-                string[] shuZuA = strUnicode.Split('#');
-                for (int i = 0; i < shuZuA.Length; i++)
-                {
-                    string a = shuZuA[i].Replace(" ",string.Empty);
-                    if (a.Length == 0) continue; 
-                    string EndString = "";
-                    if (a.Length > 5) 
-                    { 
-                        EndString = a.Substring(6, a.Length - 6);
-                        a = a.Substring(0, 5);
-                    }
-                    string b = ((char)Int32.Parse(a)).ToString() + EndString;
-
-                    czText = czText + b;
-                }
-                return czText;
-        }
-
-        private string get_uniq_id(string strTitle, int nIndex)
-        {
-            TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
-            return strTitle + Convert.ToInt64(ts.TotalSeconds).ToString() + nIndex.ToString();
-
-        }
-
-        private void bnPrint_Click(object sender, EventArgs e)
-        {
-            if (textModelPath.Text.Length == 0 || !File.Exists(textModelPath.Text))
+            if (path == lastPath)
             {
-                MessageBox.Show("模板文件不存在,请导入");
+                return true;
+            }
+            while ( lastPath == "reading")
+            {
+                Thread.Sleep(100);
+            }
+            if ( path == lastPath)
+            {
+                return true;
+            }
+            lastPath = "reading";
+            try
+            {
+                BinaryReader br = new BinaryReader(new System.IO.FileStream(path,FileMode.Open,FileAccess.Read));
+                long length = br.BaseStream.Length;
+                streamData = new Byte[length];
+                if (br.Read(streamData,0,streamData.Length)!= streamData.Length)
+                {
+                    br.Close();
+                    lastPath = "";
+                    MessageBox.Show("读取文件失败了。。。");
+                    return false;
+                }
+                br.Close();
+                lastPath = path;
+            }
+            catch (Exception e)
+            {
+                string err = "原因：\n\t" + e.Message +
+                    "\n\n空间名：\n\t" + e.Source + "；\n方法名：\n\t" + e.TargetSite +
+                    "\n故障点：\n\t" + e.StackTrace.Substring(e.StackTrace.LastIndexOf("\\") + 1, e.StackTrace.Length - e.StackTrace.LastIndexOf("\\") - 1)+"\n";
+                Console.WriteLine(err);
+                MessageBox.Show("错误:\n\t下载异常，无法继续下载，点击确定后本软件将自动重启\r\n\r\n" + err);
+                System.Diagnostics.Process.Start(System.Reflection.Assembly.GetExecutingAssembly().Location);//重新启动
+                System.Windows.Forms.Application.Exit();//关闭已经启动的程序。
+                return false;
+            }
+            return true;
+        }
+
+        struct UpgradeThreadPack
+        {
+            public Socket client;
+            public string filepath;
+            public string serial;
+            public UpgradeThreadPack(Socket client__,string filepath__,string serial__)
+            {
+                client = client__;
+                filepath = filepath__;
+                serial = serial__;
+            }
+        };
+        private void ThreadTCPUpgrade(object obj)
+        {
+            int hWnd = FindWindow(null, FORM_MAIN_NAME);
+            UpgradeThreadPack upTPack = (obj as UpgradeThreadPack?).Value;
+            Socket socket = (obj as UpgradeThreadPack?).Value.client;
+            if (!getAllStreamFromFile(upTPack.filepath))
+            {
                 return;
             }
-            ReadXLPFile(textModelPath.Text);
-            uint nHeight = uint.Parse(m_mapRoot["Height"].ToString());
-            uint nPrintSpeed = uint.Parse(m_mapRoot["PrintSpeed"].ToString().Replace("S", string.Empty));
-            uint nTemperature = uint.Parse(m_mapRoot["Temperature"].ToString().Replace("T", string.Empty));
-            uint nWidth = uint.Parse(m_mapRoot["Width"].ToString());
-
-
-             int nErrorCode = PrintLab.OpenPort(combPrintDevice.Text);
-            if (nErrorCode != 0)
+            byte[] bArrySend = new byte[SEND_LEN];
+            int retLen=0;
+            byte[] headType = BitConverter.GetBytes(TCP_UPGRADE_HEAD);
+            string[] filenamePaths = upTPack.filepath.Split('\\');
+            string filename = filenamePaths[filenamePaths.Length - 1];
+            byte[] filenameByte = Encoding.Default.GetBytes(filename);
+            byte[] filenameLengthByte = BitConverter.GetBytes(filenameByte.Length);
+            byte[] headSend = BitConverter.GetBytes(headType.Length + filenameByte.Length + filenameLengthByte.Length + 4)//len
+                .Concat(headType)//type
+                .Concat(filenameLengthByte)//length
+                .Concat(filenameByte).ToArray();//string
+            try
             {
-                MessageBox.Show("open device fail, ret = " + nErrorCode.ToString());
-                return;
-            }
-            PrintLab.PTK_ClearBuffer();
-            PrintLab.PTK_PcxGraphicsDel("*");
-             PrintLab.PTK_SetPrintSpeed(nPrintSpeed);//设置打印速度
-             PrintLab.PTK_SetDarkness(nTemperature);
-
-            PrintLab.PTK_SetLabelHeight(nHeight, 24, 0, false);//设置纸张高度
-            PrintLab.PTK_SetLabelWidth(nWidth);//设置纸张宽度
-            if (m_mapRoot.ContainsKey("childs"))
-            {
-                ArrayList lst = (ArrayList)m_mapRoot["childs"];
-                int numOfIndex = 0;
-                foreach (Dictionary<string, object> oneItem in lst)
+                socket.Send(headSend);
+                int length = (int)streamData.Length;
+                int todoLen = length;
+                float send=0;
+                while (todoLen > 0)
                 {
-                    string strItemType = oneItem["type"].ToString();
-                    if (strItemType == "TXMQRCode")
-                    {
-                        uint nLeft = uint.Parse(oneItem["Left"].ToString());
-                        uint nTop = uint.Parse(oneItem["Top"].ToString());
-                        string strCode = oneItem["Code"].ToString().Replace("'", string.Empty);
-                        uint nECLevel = get_ec_level(oneItem["ECLevel"].ToString());
-                        uint nSize = get_size(oneItem["Size"].ToString());
-                        uint nMastMode = uint.Parse(oneItem["MaskMode"].ToString().Replace("M", string.Empty));
-                        string strID = get_uniq_id("QR", numOfIndex++);
-                        String strDeviceID = "";
-                        if (oneItem["Hint"].ToString() == "'DeviceID'")
-                        {
-                            strDeviceID = textBoxDeviceID.Text;
-                        }
-                        else
-                        {
-                            strDeviceID = strCode;
-                        }
-                        int nNum = PrintLab.PTK_DrawBar2D_QREx(nLeft, nTop, 0, nSize, nECLevel, 3, nMastMode, strID, strDeviceID);
-                        Log("QR Result:" + nNum.ToString());
-                        if (nNum != 0)
-                        {
-                            MessageBox.Show("写入二维码失败,错误码:" + nNum.ToString());
-                            return;
-                        }
-                    }
-                    else if (strItemType == "TXMLabel")
-                    {
-                        int nLeft = int.Parse(oneItem["Left"].ToString());
-                        int nTop = int.Parse(oneItem["Top"].ToString());
-                        int nHeight1 = int.Parse(oneItem["Height"].ToString());
-                        int nWidth1 = int.Parse(oneItem["Width"].ToString());
-                        string strChineseFontName = unicode_to_charactor(oneItem["FontName"].ToString());
-                        string strID = get_uniq_id("TXT", numOfIndex++);
+                    retLen = todoLen > SEND_LEN ? SEND_LEN : todoLen;
+                    Array.Copy(streamData, streamData.Length - todoLen, bArrySend, 0, retLen);
+                    todoLen -= SEND_LEN;
+                    byte[] fileType = BitConverter.GetBytes(TCP_UPGRADE_FILE);
+                    send += retLen;
+                    float process = send / length * 100;
+                    byte[] processByte = BitConverter.GetBytes((int)process);
+                    byte[] lenByte = BitConverter.GetBytes(retLen);
+                    byte[] rget = BitConverter.GetBytes(fileType.Length + processByte.Length + lenByte.Length + 4 + (int)bArrySend.Length)//len
+                        .Concat(fileType)//type
+                        .Concat(processByte)//length
+                        .Concat(lenByte)
+                        .Concat(bArrySend).ToArray();//file
+                    socket.Send(rget);
+                    int sendSucessCount = (int)process;
+                    SendMessage(hWnd, MESSAGE_SEND_FILE_MSG, (IntPtr)sendSucessCount, Marshal.StringToHGlobalAnsi(upTPack.serial));
+                }
+                Byte[] endType = BitConverter.GetBytes(TCP_UPGRADE_END);
+                Byte[] lengthByte = BitConverter.GetBytes(length);
+                Byte[] endSend = BitConverter.GetBytes(endType.Length + lengthByte.Length + 4)//len
+                .Concat(endType)//type
+                .Concat(lengthByte).ToArray();//file
+                socket.Send(endSend);
 
-                        string strCaption;
-                        if (oneItem.ContainsKey("Hint"))
-                        {
-                            if (oneItem["Hint"].ToString() == "'DeviceID'")
+                System.Threading.Thread.Sleep(80000);
+                socket.Shutdown(SocketShutdown.Both);
+                socket.Close();
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("空间名：" + e.Source + "；\n方法名：" + e.TargetSite + "\n故障点：" + e.StackTrace.Substring(e.StackTrace.LastIndexOf("\\") + 1, e.StackTrace.Length - e.StackTrace.LastIndexOf("\\") - 1) + "\n错误提示：" + e.Message);
+                int sendSucessCount = (int)-1;
+                SendMessage(hWnd, MESSAGE_SHOW_ERROR_MSG, (IntPtr)(sendSucessCount), Marshal.StringToHGlobalAnsi(upTPack.serial));
+            }
+        }
+
+        //处理消息
+        protected override void WndProc(ref Message msg)
+        {
+            if (msg.Msg == MESSAGE_RCV)
+            {
+                string ip = Marshal.PtrToStringAnsi(msg.LParam);
+                string value = Marshal.PtrToStringAnsi(msg.WParam);
+
+                if (textBoxLog.TextLength > 4096)
+                {
+                    ClearLog();
+                }
+                Log(DateTime.Now.ToString() + " 接收：");
+                Log("   " + value);
+                Log("   from " + ip);
+
+                DelReply(ip, value);
+               
+            }else if(msg.Msg == MESSAGE_LOG)
+            {
+                string result = Marshal.PtrToStringAnsi(msg.WParam);
+                Log(result);
+            }else if(msg.Msg == MESSAGE_SENSOR_CHECK)
+            {
+                Log("msg MESSAGE_SENSOR_CHECK \n");
+                IntPtr retValue = msg.WParam;
+                int sensor = retValue.ToInt32();
+
+                foreach (ListViewItem item in deviceListview.Items)
+                {
+                    if (item.Checked)
+                    {
+                        string data = "Factory: switch camera, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + " value="+ sensor.ToString();
+                        Console.WriteLine("发送:" + data);
+                        Log("发送:" + data);
+                        LogBurn("老化日志： 切换Sensor" + sensor.ToString() + "设备ID:" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text);
+                        byte[] bArry = Encoding.Default.GetBytes(data);
+                        UDPSend(bArry, bArry.Length);
+                    }
+                }
+            }else if(msg.Msg == MESSAGE_UPGRADE_MSG)
+            {
+                string value = Marshal.PtrToStringAnsi(msg.WParam);
+                Dictionary<String, Object> root = (Dictionary<String, Object>)m_serializer.Deserialize<Dictionary<String, Object>>(value);
+                string serialid = root["serial"].ToString();
+                int error = (System.Int32)root["err"];
+                int process = (System.Int32)root["process"];
+                string x = root["msg"].ToString();
+
+                foreach (ListViewItem item in deviceListview.Items)
+                {
+                    if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == serialid)
+                    {
+                        if (error == 0){
+                            if(process == 0)
                             {
-                                strCaption = unicode_to_charactor(oneItem["Caption"].ToString()) + textBoxDeviceID.Text;
+                                item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "开始更新";
+                            }
+                            else if(process == 100)
+                            {
+                                item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "更新完成";
+                                buttonUpdate.Enabled = true;
                             }
                             else
                             {
-                                strCaption = unicode_to_charactor(oneItem["Caption"].ToString());
+                                item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "进度:" + process.ToString();
                             }
                         }
                         else
                         {
-                            strCaption = unicode_to_charactor(oneItem["Caption"].ToString());
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "更新失败:" + x;
+                            buttonUpdate.Enabled = true;
                         }
-                        int nStatus = PrintLab.PTK_DrawTextTrueTypeW(nLeft, nTop, nHeight1, 0, strChineseFontName,
-                                                                    1, 400, false, false, false, strID, strCaption);
-                        Log("TXT Result:" + nStatus.ToString());
-                        if (nStatus != 0)
+                        break;
+                    }
+                }
+                if( root["msg"].ToString() =="upgrade finished")
+                {
+                    textUplog.AppendText("\r\n");
+                    textUplog.AppendText("关闭连接,设备id:" + serialid);
+                }
+            }else if(msg.Msg == MESSAGE_SEND_FILE_MSG)
+            {
+                IntPtr retValue = msg.WParam;
+                int sendSucessCount = retValue.ToInt32();
+                string data = Marshal.PtrToStringAnsi(msg.LParam);
+                foreach (ListViewItem item in deviceListview.Items)
+                {
+                    if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == data)
+                    {
+                        if (sendSucessCount == 0)
                         {
-                            MessageBox.Show("写入字符串失败,错误码:" + nStatus.ToString());
-                            return;
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "开始下载软件";
                         }
-
-                    } 
+                        else if (sendSucessCount == 100)
+                        {
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "设备正在更新软件";
+                        }
+                        else
+                        {
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "下载中:" + sendSucessCount.ToString();
+                        }
+                        break;
+                    }
                 }
-            }
-            
-            PrintLab.PTK_PrintLabel(1, 1);
-            PrintLab.ClosePort();
-         }
-
-        private void bnLightSet_Click(object sender, EventArgs e)
-        {
-            int nLight = Convert.ToInt32(textLight.Text);
-            if (nLight > 100 || nLight < 0)
+            }else if(msg.Msg == MESSAGE_SHOW_ERROR_MSG)
             {
-                MessageBox.Show("输入范围 0-100");
-                return;
-            }
-            IniFunc.setString("个性设置", "屏幕亮度", textLight.Text, iniFileName);
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-
-                if (item.Checked)
+                IntPtr retValue = msg.WParam;
+                int sendSucessCount = retValue.ToInt32();
+                string data = Marshal.PtrToStringAnsi(msg.LParam);
+                foreach (ListViewItem item in deviceListview.Items)
                 {
-                    string strCmd = "Factory: set hpi light, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + " light=" + nLight.ToString() + " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
+                    if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == data)
+                    {
+                        if (sendSucessCount == -1)
+                        {
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "设备离线，请重试";
+                        }
+                        else
+                        {
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "ErrCode:" + sendSucessCount.ToString();
+                        }
+                        break;
+                    }
                 }
             }
-       }
-
-        private void bnLightLedW_Click(object sender, EventArgs e)
-        {
-            int nLight = Convert.ToInt32(textLedW.Text);
-            if (nLight > 100 || nLight < 0)
-            {
-                MessageBox.Show("输入范围 0-100");
-                return;
-            }
-            IniFunc.setString("个性设置", "白光灯亮度", textLedW.Text, iniFileName);
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-
-                if (item.Checked)
-                {
-                    string strCmd = "Factory: set led light white, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + " light=" + nLight.ToString() + " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
-                }
-            }
-        }
-        private void bnSetVolume_Click(object sender, EventArgs e)
-        {
-
-            int nVolume = Convert.ToInt32(textVolume.Text);
-            if (nVolume > 100 || nVolume < 0)
-            {
-                MessageBox.Show("输入范围 0-100");
-                return;
-            }
-
-            IniFunc.setString("个性设置", "音量", textVolume.Text, iniFileName);
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-
-                if (item.Checked)
-                {
-                    string strCmd = "Factory: set void, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + " volume=" + nVolume.ToString() + " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
-                }
-            }
+            base.WndProc(ref msg);
         }
 
-        private void BnSet_Click(object sender, EventArgs e)
+        private void UDPSend(Byte[] byteSendbuff, int nLen)
         {
-            if (txSecreteNo.Text.Length == 0)
+
+            int hWnd;
+            hWnd = FindWindow(null, FORM_MAIN_NAME);
+            if (hWnd > 0)
             {
-                MessageBox.Show("secrete为空\n");
-                return;
+                SendMessage(hWnd, MESSAGE_LOG, Marshal.StringToHGlobalAnsi(DateTime.Now.ToString() + " 发送:"), IntPtr.Zero);
+                SendMessage(hWnd, MESSAGE_LOG, Marshal.StringToHGlobalAnsi("   " + Encoding.Default.GetString(byteSendbuff)), IntPtr.Zero);
             }
 
-            if (txQRURL.Text.Length == 0)
-            {
-                MessageBox.Show("二维码url为空\n");
-                return;
-            }
-            if (deviceListview.CheckedItems.Count != 1)
-            {
-                MessageBox.Show("本操作只针对单个设备");
-                return;
-            }
-            IniFunc.setString("企业微信", "SecreteNo", txSecreteNo.Text, iniFileName);
-            IniFunc.setString("企业微信", "URL", txQRURL.Text, iniFileName);
-            
-            string strCmd = "Factory: set qiye_info, id=" + textBoxDeviceSerial.Text 
-                                                + " serete=" + txSecreteNo.Text.Replace(" ", string.Empty) 
-                                                + " url=" + txQRURL.Text.Replace(" ", string.Empty) + 
-                                                 " over";
-            Console.WriteLine("发送:" + strCmd);
-            byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-            UDPSend(byteSend, byteSend.Length);
+            m_udp_client.Send(byteSendbuff, nLen, endpoint);
         }
 
-        private void BnQRSet_Click(object sender, EventArgs e)
+        public static void FileAdd(string Path, string strings)
         {
-            if (txQRURL.Text.Length == 0)
-            {
-                MessageBox.Show("二维码数据为空");
-                return;
-            }
-            if (deviceListview.CheckedItems.Count != 1)
-            {
-                MessageBox.Show("本操作只针对单个设备");
-                return;
-            }
-            string strIPAddress = deviceListview.CheckedItems[0].SubItems[3].Text;
-
-            Dictionary<string, object> mapCmd = new Dictionary<string, object>();
-            mapCmd["cmd"] = "set_qr_url";
-            mapCmd["url"] = txQRURL.Text.Replace(" ", string.Empty);
-            string jsonCmd = m_seriallize.Serialize(mapCmd);
-
-            if (strIPAddress.Length == 0)
-            {
-                MessageBox.Show("服务地址为空");
-                return;
-            }
-
-
-            IPAddress address = IPAddress.Parse(strIPAddress);
-            TcpClient client = new TcpClient();
-            client.Connect(address, 12100);
-            Console.WriteLine("服务器已经连接...请输入对话内容...");
-            NetworkStream ns = client.GetStream();
-
-            StreamReader sr = new StreamReader(ns);
-            StreamWriter sw = new StreamWriter(ns);
-
-            // send  
-            string send = jsonCmd;
-
-            sw.WriteLine(send);
+            //判断文件存在不，不存在则创建
+            //文件地址，文件名和类型         
+            StreamWriter sw = File.AppendText(Path);
+            sw.Write(strings);
             sw.Flush();
-
-            // recive  
-            string recive = "";
-            while (sr.Peek() != -1)
-            {
-                recive += sr.ReadLine();
-            }
-
-            Dictionary<string, object> mapResult = m_seriallize.Deserialize<Dictionary<string, object>>(recive);
-            if((Int32)mapResult["code"] != 20000)
-            {
-                System.Windows.Forms.MessageBox.Show("设置失败");
-            }
-            else
-            {
-                System.Windows.Forms.MessageBox.Show("设置成功");
-            }
-          
-            client.Close();
-        }
-
-        private void bnGetQiyeDeviceInfo_Click(object sender, EventArgs e)
-        {
-
-        }
-        private void button1_Click(object sender, EventArgs e)
-        {
-
-        }
-        private void bnClearSet_Click(object sender, EventArgs e)
-        {
-            if (deviceListview.CheckedItems.Count != 1)
-            {
-                MessageBox.Show("本操作只针对单个设备");
-                return;
-            }
-            string strIPAddress = deviceListview.CheckedItems[0].SubItems[3].Text;
-
-            Dictionary<string, object> mapCmd = new Dictionary<string, object>();
-            mapCmd["cmd"] = "empty_set";
-            string jsonCmd = m_seriallize.Serialize(mapCmd);
-
-            if (strIPAddress.Length == 0)
-            {
-                MessageBox.Show("服务地址为空");
-                return;
-            }
-
-
-            IPAddress address = IPAddress.Parse(strIPAddress);
-            TcpClient client = new TcpClient();
-            client.Connect(address, 12100);
-            Console.WriteLine("服务器已经连接...请输入对话内容...");
-            NetworkStream ns = client.GetStream();
-
-            StreamReader sr = new StreamReader(ns);
-            StreamWriter sw = new StreamWriter(ns);
-
-            // send  
-            string send = jsonCmd;
-
-            sw.WriteLine(send);
-            sw.Flush();
-
-            // recive  
-            string recive = "";
-            while (sr.Peek() != -1)
-            {
-                recive += sr.ReadLine();
-            }
-
-            Dictionary<string, object> mapResult = m_seriallize.Deserialize<Dictionary<string, object>>(recive);
-            if ((Int32)mapResult["code"] != 20000)
-            {
-                System.Windows.Forms.MessageBox.Show("设置失败");
-            }
-            else
-            {
-                System.Windows.Forms.MessageBox.Show("设置成功");
-            }
-
-            client.Close();
-        }
-
-        private void bnGetDeviceLog_Click(object sender, EventArgs e)
-        {
-            if (deviceListview.Items.Count == 0)
-            {
-                MessageBox.Show("设备列表为空");
-                return;
-            }
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-
-                if (item.Checked)
-                {
-                    string strCmd = "Factory: get log, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
-                }
-            }
-        }
-
-        private void bnSetCardID_Click(object sender, EventArgs e)
-        {
-
-            if (deviceListview.Items.Count == 0)
-            {
-                MessageBox.Show("设备列表为空");
-                return;
-            }
-
-            if (txAddNo.Text.Length == 0 || txDelNo.Text.Length == 0)
-            {
-                MessageBox.Show("缺少需要的数据");
-                return;
-            }
-
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-                if (item.Checked)
-                {
-                    string strCmd = "Factory: set cardid" +
-                                ", id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text +
-                                " addNo=" + txAddNo.Text +
-                                " delNo=" + txDelNo.Text +
-                                " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
-                }
-            }
-        }
-
-        private void bnGetCardID_Click(object sender, EventArgs e)
-        {
-
-            if (deviceListview.Items.Count == 0)
-            {
-                MessageBox.Show("设备列表为空");
-                return;
-            }
-
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-
-                if (item.Checked)
-                {
-                    string strCmd = "Factory: get cardid, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + 
-                                                                    " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
-                }
-            }
-        }
-
-        private void button2_Click(object sender, EventArgs e)
-        {
-
-        }
-
-        private void textBox2_TextChanged(object sender, EventArgs e)
-        {
-
-        }
-
-        private void txAddNo_TextChanged(object sender, EventArgs e)
-        {
-
-        }
-
-        private void label22_Click(object sender, EventArgs e)
-        {
-
-        }
-
-        private void textBox1_TextChanged(object sender, EventArgs e)
-        {
-
-        }
-
-        private void getmac_Click(object sender, EventArgs e)
-        {
-        }
-
-        bool isNumber(char num)
-        {
-            if (num >= '0' && num <= '9') return true;
-            if (num >= 'A' && num <= 'F') return true;
-            if (num >= 'a' && num <= 'f') return true;
-            return false;
-        }
-
-        public static List<IPAddress> ByNetworkInterface()
-        {
-            try
-            {
-                NetworkInterface[] fNetworkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
-                List<IPAddress> ips = new List<IPAddress>();
-                foreach (NetworkInterface adapter in fNetworkInterfaces)
-                {
-                    foreach (var p in adapter.GetIPProperties().UnicastAddresses)
-                    {
-                        ips.Add(p.Address);
-                    }
-                }
-                return ips;
-            }
-            catch (Exception)
-            {
-                return new List<IPAddress>();
-            }
-        }
-        private void GetIP()
-        {
-            IPAddress[] arrIPAddresses = Dns.GetHostAddresses(Dns.GetHostName());
-
-            foreach (IPAddress item in arrIPAddresses)
-            {
-            }
-        }
-
-        public static string GetLocalIp()
-        {
-
-            if (!string.IsNullOrWhiteSpace  (sGlobelLocalIP))
-            {
-                return sGlobelLocalIP;
-            }
-            var ipAddresses = Dns.GetHostEntry(Dns.GetHostName());
-
-            if (ipAddresses != null)
-            {
-                foreach (var ipAddress in ipAddresses.AddressList)
-                {
-                    if (ipAddress.AddressFamily == AddressFamily.InterNetwork)
-                    {
-                        string strGetIP = ipAddress.MapToIPv4().ToString();
-                        if (!(string.IsNullOrWhiteSpace(strGetIP) || sIgnoreLocalIpList.Contains(strGetIP)))
-                        {
-                            sGlobelLocalIP = ipAddress.MapToIPv4().ToString();
-                            return ipAddress.MapToIPv4().ToString();
-                        }
-                    }
-                }
-            }
-            return "IP: null";
-        }
-
-
-
-        /// <summary>
-        /// 根据子网掩码和ip地址计算广播地址
-        /// </summary>
-        /// <param name="ipAddress">IP</param>
-        public static IPAddress GetBroadcast(IPAddress ipAddress, IPAddress subnetMask)
-        {
-            byte[] ip = ipAddress.GetAddressBytes();
-            byte[] mask = subnetMask.GetAddressBytes();
-
-            for (int i = 0; i < ip.Length; i++)
-            {
-                ip[i] = (byte)(~mask[i] | ip[i]);
-            }
-
-            return new IPAddress(ip);
-        }
-
-        /// <summary>
-        /// 根据IP查找对应子网掩码
-        /// </summary>
-        public static IPAddress GetSubnetMask(IPAddress ipAdd)
-        {
-            foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
-            {
-                foreach (UnicastIPAddressInformation unicastIPAddressInformation in adapter.GetIPProperties().UnicastAddresses)
-                {
-                    if (unicastIPAddressInformation.Address.AddressFamily == AddressFamily.InterNetwork)
-                    {
-                        if (ipAdd.Equals(unicastIPAddressInformation.Address))
-                        {
-                            return unicastIPAddressInformation.IPv4Mask;
-                        }
-                    }
-                }
-            }
-            throw new ArgumentException($"没有发现该{ipAdd}对应的子网掩码");
-        }
-
-        public static string GetLocalBroadcastIp(string localIP)
-        {
-            IPAddress addr;
-            if (!string.IsNullOrWhiteSpace(localIP))
-                addr = IPAddress.Parse(localIP);
-            else
-                addr = IPAddress.Parse(GetLocalIp());
-            IPAddress mask = GetSubnetMask(addr);
-            IPAddress bc = GetBroadcast(addr, mask);
-
-            if (FormMain.bGlobalBroadcastEnable)
-            {
-                return "255.255.255.255";
-            }
-            return bc.ToString();
-        }
-
-        private void burnmac_Click(object sender, EventArgs e)
-        {
-
-            if (deviceListview.Items.Count == 0)
-            {
-                MessageBox.Show("设备列表为空");
-                return;
-            }
-
-            foreach (ListViewItem item in deviceListview.Items)
-            {
-
-                if (item.Checked)
-                {
-                    string strMac = "";
-                    string[] items;
-
-                    if (textBox1.Text.Length > 0)
-                    {
-
-                        strMac = textBox1.Text;
-                    }
-                    else
-                    {
-                        var argv = "";
-                        while (strMac == "")
-                        {
-                            argv = FileRead(@"./sn-mac.txt", argv, -1);
-                            if (argv == "")
-                            {
-                                strMac = FileRead(@"./mac.txt", "", 1);
-                                break;
-                            }
-                            strMac = FileRead(@"./mac.txt", argv, 0);
-                            if (strMac == "")
-                            {
-                                var mask = FileRead(@"./mac.txt", "", -1);
-                                if (argv.IndexOf(mask) >= 0)
-                                {
-                                    MessageBox.Show("mac貌似已经用完了，请检查");
-                                    return;
-                                }
-                                continue;
-                            }
-                            while (strMac != "" && FileRead(@"./sn-mac.txt", strMac, 2) != "")
-                            {
-                                strMac = FileRead(@"./mac.txt", strMac, 0);
-                            }
-                            if (strMac == "")
-                            {
-                                MessageBox.Show("mac貌似已经用完了，请检查");
-                                return;
-                            }
-                        }
-                        if (strMac == "")
-                        {
-                            MessageBox.Show("你没有放mac.txt文件到本程序的同级目录下，所以烧录不了mac哦^_^");
-                            return;
-                        }
-                    }
-                    items = strMac.Split(':');
-                    if (items.Length != 6)
-                    {
-                        MessageBox.Show("mac地址非法:" + strMac);
-                        return;
-                    }
-                    for (int i = 0; i < items.Length; i++)
-                    {
-                        if (items[i].Length != 2 || !isNumber(items[i][0]) || !isNumber(items[i][1]))
-                        {
-                            MessageBox.Show("mac地址非法:(" + strMac + ")");
-                            return;
-                        }
-                    }
-                    strMac = strMac.ToUpper();
-                    if (FileRead(@"./sn-mac.txt", strMac, 2) != "")
-                    {
-                        MessageBox.Show("这个mac地址已经烧过了:" + strMac);
-                        return;
-                    }
-                    string strCmd = "Factory: set eth mac, id=" + item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text + " new_mac=" + strMac + " over";
-                    Console.WriteLine("发送:" + strCmd);
-                    byte[] byteSend = Encoding.Default.GetBytes(strCmd);
-                    UDPSend(byteSend, byteSend.Length);
-                }
-            }
+            sw.Close();
+            sw.Dispose();
         }
     }
-
 }

@@ -91,7 +91,7 @@ namespace qiyeManager.Tests
         /// </summary>
         public void Dispose()
         {
-            Form.FormClosing -= (FormClosingEventHandler)Delegate.CreateDelegate(typeof(FormClosingEventHandler), Form, typeof(FormMain).GetMethod("Form2_FormClosing", All));
+            Form.FormClosing -= (FormClosingEventHandler)Delegate.CreateDelegate(typeof(FormClosingEventHandler), Form, typeof(FormMain).GetMethod("FormMain_FormClosing", All));
         }
 
         public void StartRegistration()

@@ -164,12 +164,12 @@ namespace qiyeManager.Tests
                 Tuple.Create("buttonScreenSaver_Click", "screen", "screenSaver"),
                 Tuple.Create("bntestSensor0_Click", "camera", "0"),
                 Tuple.Create("bnTestDoorOpen_Click", "door", "1"),
-                Tuple.Create("bnTestCloseDoor_Click_1", "door", "0"),
+                Tuple.Create("bnTestCloseDoor_Click", "door", "0"),
                 Tuple.Create("buttonLedW_Click", "led white", "1"),
                 Tuple.Create("buttonLedR_Click", "led red", "1"),
                 Tuple.Create("buttonLedG_Click", "led green", "1"),
-                Tuple.Create("buttonLedWRG_Click", "led wrgb", "1"),
-                Tuple.Create("buttonLedWRG_Click", "led wrgb", "0"),
+                Tuple.Create("buttonLedWRGB_Click", "led wrgb", "1"),
+                Tuple.Create("buttonLedWRGB_Click", "led wrgb", "0"),
                 Tuple.Create("buttonAlarm_Click", "alarm", "0"),
                 Tuple.Create("buttonAlarm_Click", "alarm", "1"),
                 Tuple.Create("buttonAlarmOFF_Click", "alarm", "0"),
@@ -239,24 +239,24 @@ namespace qiyeManager.Tests
         public void DebugPageCapturesDownloadsPicturesAndFetchesLogs()
         {
             app.Check(App.Dev1, App.Dev2);
-            Assert.Equal(new[] { "抓图功能只针对单个设备" }, app.Press("button3_Click"));
+            Assert.Equal(new[] { "抓图功能只针对单个设备" }, app.Press("buttonCaptureScreen_Click"));
 
             app.Check(App.Dev2);
-            app.Press("button3_Click");
-            app.Press("button3_Click");
+            app.Press("buttonCaptureScreen_Click");
+            app.Press("buttonCaptureScreen_Click");
             App.WaitFor(() => dev2.Pictures.Count == 2);
             string[] names = dev2.Pictures.Select(p => p.Key).ToArray();
-            Assert.Empty(app.Press("button4_Click"));
+            Assert.Empty(app.Press("buttonGetPic_Click"));
             List<string> messages = app.Expect(2);
             Assert.StartsWith("设备中找到图片", messages[0]);
             Assert.Contains("本次一共下载了2张图片", messages[1]);
             Assert.Equal(names.OrderBy(n => n), Directory.GetFiles(Path.Combine(app.Work, "capturePic")).Select(Path.GetFileName).OrderBy(n => n));
 
-            app.Press("button4_Click");
+            app.Press("buttonGetPic_Click");
             Assert.Equal(new[] { "您好像没有抓图，请先抓图" }, app.Expect(1));
 
             app.Check(App.Dev1, App.Dev2);
-            messages = app.Press("button5_Click");
+            messages = app.Press("buttonGetLogs_Click");
             Assert.StartsWith("log已抓取", Assert.Single(messages));
             foreach (var file in new[] { App.Dev1 + "/last.log", App.Dev1 + "/sofia.log", App.Dev1 + "/crash.log", App.Dev1 + "/crash_kernel.log",
                 App.Dev2 + "/last.log", App.Dev2 + "/logcat_d.log", App.Dev2 + "/crash.log", App.Dev2 + "/crash_kernel.log" })
@@ -314,7 +314,7 @@ namespace qiyeManager.Tests
         {
             File.WriteAllText(Path.Combine(app.Work, "mac.txt"), "0A:1B:2C:00:01:00\r\n0A:1B:2C:00:01:01\r\n0A:1B:2C:00:01:02\r\n");
             app.Check(App.Dev2);
-            app.SetText("textBox1", "");
+            app.SetText("textBoxMac", "");
             foreach (string mac in new[] { "0A:1B:2C:00:01:00", "0A:1B:2C:00:01:01" })
             {
                 Assert.Empty(app.Press("burnmac_Click"));
@@ -324,12 +324,12 @@ namespace qiyeManager.Tests
             }
             Assert.Equal(App.Dev2 + "\r\n" + App.Dev2 + "\r\n", File.ReadAllText("sn.txt"));
 
-            app.SetText("textBox1", "0a:1b:2c:00:02:00");
+            app.SetText("textBoxMac", "0a:1b:2c:00:02:00");
             app.Press("burnmac_Click");
             app.Expect(1);
             App.WaitFor(() => File.ReadAllText("sn-mac.txt").Contains("0A:1B:2C:00:02:00"));
             Assert.Equal(new[] { "这个mac地址已经烧过了:0A:1B:2C:00:02:00" }, app.Press("burnmac_Click"));
-            app.SetText("textBox1", "");
+            app.SetText("textBoxMac", "");
         }
     }
 }

@@ -38,7 +38,7 @@ namespace qiyeManager
             }
         }
 
-        private void bnTestCloseDoor_Click_1(object sender, EventArgs e)
+        private void bnTestCloseDoor_Click(object sender, EventArgs e)
         {
             if (deviceListview.Items.Count == 0)
             {
@@ -207,7 +207,7 @@ namespace qiyeManager
             }
         }
 
-        private void buttonLedWRG_Click(object sender, EventArgs e)
+        private void buttonLedWRGB_Click(object sender, EventArgs e)
         {
             if (deviceListview.Items.Count == 0)
             {

@@ -15,7 +15,7 @@ namespace qiyeManager
 {
     public partial class FormMain : Form
     {
-        void button3_Click(object sender, EventArgs e)
+        void buttonCaptureScreen_Click(object sender, EventArgs e)
         {
             if (deviceListview.Items.Count == 0)
             {
@@ -43,7 +43,7 @@ namespace qiyeManager
 
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void buttonGetPic_Click(object sender, EventArgs e)
         {
             if (deviceListview.Items.Count == 0)
             {
@@ -68,7 +68,7 @@ namespace qiyeManager
             }
         }
 
-        void button5_Click(object sender, EventArgs e)
+        void buttonGetLogs_Click(object sender, EventArgs e)
         {
             if (deviceListview.Items.Count == 0)
             {
@@ -148,7 +148,7 @@ namespace qiyeManager
             textBoxLog.Text = "";
         }
 
-        private void textBoxIgnoreDeviceList_TextChanged(object sender, EventArgs e)
+        private void textBoxIgnoreDeviceIpList_TextChanged(object sender, EventArgs e)
         {
             sIgnoreDeviceIpList = textBoxIgnoreDeviceIpList.Text.ToLower();
         }

@@ -91,7 +91,7 @@ namespace qiyeManager
             this.btn_bodyradar = new System.Windows.Forms.Button();
             this.label33 = new System.Windows.Forms.Label();
             this.textBox_BodyRadar2 = new System.Windows.Forms.TextBox();
-            this.btn_BodyRaday_2 = new System.Windows.Forms.Button();
+            this.btn_bodyradar2 = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
             this.textBoxBurnLog = new System.Windows.Forms.TextBox();
             this.label13 = new System.Windows.Forms.Label();
@@ -157,11 +157,11 @@ namespace qiyeManager
             this.bnSetCardID = new System.Windows.Forms.Button();
             this.bnGetCardID = new System.Windows.Forms.Button();
             this.button2 = new System.Windows.Forms.Button();
-            this.textBox1 = new System.Windows.Forms.TextBox();
+            this.textBoxMac = new System.Windows.Forms.TextBox();
             this.burnmac = new System.Windows.Forms.Button();
-            this.button3 = new System.Windows.Forms.Button();
-            this.button4 = new System.Windows.Forms.Button();
-            this.button5 = new System.Windows.Forms.Button();
+            this.buttonCaptureScreen = new System.Windows.Forms.Button();
+            this.buttonGetPic = new System.Windows.Forms.Button();
+            this.buttonGetLogs = new System.Windows.Forms.Button();
             this.columnDeviceID = new System.Windows.Forms.ColumnHeader();
             this.columnDescrip = new System.Windows.Forms.ColumnHeader();
             this.columnDeviceType = new System.Windows.Forms.ColumnHeader();
@@ -360,7 +360,7 @@ namespace qiyeManager
             this.textBoxIgnoreDeviceIpList.Location = new System.Drawing.Point(6, 30);
             this.textBoxIgnoreDeviceIpList.Name = "textBoxIgnoreDeviceIpList";
             this.textBoxIgnoreDeviceIpList.Size = new System.Drawing.Size(300, 150);
-            this.textBoxIgnoreDeviceIpList.TextChanged += new System.EventHandler(this.textBoxIgnoreDeviceList_TextChanged);
+            this.textBoxIgnoreDeviceIpList.TextChanged += new System.EventHandler(this.textBoxIgnoreDeviceIpList_TextChanged);
             //
             // label25
             //
@@ -432,7 +432,7 @@ namespace qiyeManager
             this.tabPageBurn.Controls.Add(this.btn_bodyradar);
             this.tabPageBurn.Controls.Add(this.label33);
             this.tabPageBurn.Controls.Add(this.textBox_BodyRadar2);
-            this.tabPageBurn.Controls.Add(this.btn_BodyRaday_2);
+            this.tabPageBurn.Controls.Add(this.btn_bodyradar2);
             this.tabPageBurn.Controls.Add(this.label1);
             this.tabPageBurn.Controls.Add(this.textBoxBurnLog);
             this.tabPageBurn.Location = new System.Drawing.Point(4, 26);
@@ -549,7 +549,7 @@ namespace qiyeManager
             //
             // tabPageMac
             //
-            this.tabPageMac.Controls.Add(this.textBox1);
+            this.tabPageMac.Controls.Add(this.textBoxMac);
             this.tabPageMac.Controls.Add(this.burnmac);
             this.tabPageMac.Location = new System.Drawing.Point(4, 26);
             this.tabPageMac.Name = "tabPageMac";
@@ -558,9 +558,9 @@ namespace qiyeManager
             //
             // tabPageDebug
             //
-            this.tabPageDebug.Controls.Add(this.button3);
-            this.tabPageDebug.Controls.Add(this.button4);
-            this.tabPageDebug.Controls.Add(this.button5);
+            this.tabPageDebug.Controls.Add(this.buttonCaptureScreen);
+            this.tabPageDebug.Controls.Add(this.buttonGetPic);
+            this.tabPageDebug.Controls.Add(this.buttonGetLogs);
             this.tabPageDebug.Location = new System.Drawing.Point(4, 26);
             this.tabPageDebug.Name = "tabPageDebug";
             this.tabPageDebug.Size = new System.Drawing.Size(532, 710);
@@ -880,7 +880,7 @@ namespace qiyeManager
             this.bnTestCloseDoor.Size = new System.Drawing.Size(90, 28);
             this.bnTestCloseDoor.Text = "关门";
             this.bnTestCloseDoor.UseVisualStyleBackColor = true;
-            this.bnTestCloseDoor.Click += new System.EventHandler(this.bnTestCloseDoor_Click_1);
+            this.bnTestCloseDoor.Click += new System.EventHandler(this.bnTestCloseDoor_Click);
             //
             // buttonAlarm
             //
@@ -944,7 +944,7 @@ namespace qiyeManager
             this.buttonLedWRGB.Size = new System.Drawing.Size(90, 28);
             this.buttonLedWRGB.Text = "全部灯";
             this.buttonLedWRGB.UseVisualStyleBackColor = true;
-            this.buttonLedWRGB.Click += new System.EventHandler(this.buttonLedWRG_Click);
+            this.buttonLedWRGB.Click += new System.EventHandler(this.buttonLedWRGB_Click);
             //
             // label31
             //
@@ -1015,14 +1015,14 @@ namespace qiyeManager
             this.textBox_BodyRadar2.Name = "textBox_BodyRadar2";
             this.textBox_BodyRadar2.Size = new System.Drawing.Size(200, 21);
             //
-            // btn_BodyRaday_2
+            // btn_bodyradar2
             //
-            this.btn_BodyRaday_2.Location = new System.Drawing.Point(316, 326);
-            this.btn_BodyRaday_2.Name = "btn_BodyRaday_2";
-            this.btn_BodyRaday_2.Size = new System.Drawing.Size(90, 26);
-            this.btn_BodyRaday_2.Text = "设置";
-            this.btn_BodyRaday_2.UseVisualStyleBackColor = true;
-            this.btn_BodyRaday_2.Click += new System.EventHandler(this.btn_bodyradar2_Click);
+            this.btn_bodyradar2.Location = new System.Drawing.Point(316, 326);
+            this.btn_bodyradar2.Name = "btn_bodyradar2";
+            this.btn_bodyradar2.Size = new System.Drawing.Size(90, 26);
+            this.btn_bodyradar2.Text = "设置";
+            this.btn_bodyradar2.UseVisualStyleBackColor = true;
+            this.btn_bodyradar2.Click += new System.EventHandler(this.btn_bodyradar2_Click);
             //
             // label1
             //
@@ -1550,12 +1550,12 @@ namespace qiyeManager
             this.button2.UseVisualStyleBackColor = true;
             this.button2.Click += new System.EventHandler(this.button2_Click);
             //
-            // textBox1
+            // textBoxMac
             //
-            this.textBox1.Location = new System.Drawing.Point(10, 10);
-            this.textBox1.Name = "textBox1";
-            this.textBox1.Size = new System.Drawing.Size(200, 21);
-            this.textBox1.TextChanged += new System.EventHandler(this.textBox1_TextChanged);
+            this.textBoxMac.Location = new System.Drawing.Point(10, 10);
+            this.textBoxMac.Name = "textBoxMac";
+            this.textBoxMac.Size = new System.Drawing.Size(200, 21);
+            this.textBoxMac.TextChanged += new System.EventHandler(this.textBoxMac_TextChanged);
             //
             // burnmac
             //
@@ -1566,32 +1566,32 @@ namespace qiyeManager
             this.burnmac.UseVisualStyleBackColor = true;
             this.burnmac.Click += new System.EventHandler(this.burnmac_Click);
             //
-            // button3
+            // buttonCaptureScreen
             //
-            this.button3.Location = new System.Drawing.Point(10, 10);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(120, 28);
-            this.button3.Text = "抓图";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.buttonCaptureScreen.Location = new System.Drawing.Point(10, 10);
+            this.buttonCaptureScreen.Name = "buttonCaptureScreen";
+            this.buttonCaptureScreen.Size = new System.Drawing.Size(120, 28);
+            this.buttonCaptureScreen.Text = "抓图";
+            this.buttonCaptureScreen.UseVisualStyleBackColor = true;
+            this.buttonCaptureScreen.Click += new System.EventHandler(this.buttonCaptureScreen_Click);
             //
-            // button4
+            // buttonGetPic
             //
-            this.button4.Location = new System.Drawing.Point(10, 44);
-            this.button4.Name = "button4";
-            this.button4.Size = new System.Drawing.Size(120, 28);
-            this.button4.Text = "下载图片";
-            this.button4.UseVisualStyleBackColor = true;
-            this.button4.Click += new System.EventHandler(this.button4_Click);
+            this.buttonGetPic.Location = new System.Drawing.Point(10, 44);
+            this.buttonGetPic.Name = "buttonGetPic";
+            this.buttonGetPic.Size = new System.Drawing.Size(120, 28);
+            this.buttonGetPic.Text = "下载图片";
+            this.buttonGetPic.UseVisualStyleBackColor = true;
+            this.buttonGetPic.Click += new System.EventHandler(this.buttonGetPic_Click);
             //
-            // button5
+            // buttonGetLogs
             //
-            this.button5.Location = new System.Drawing.Point(10, 78);
-            this.button5.Name = "button5";
-            this.button5.Size = new System.Drawing.Size(120, 28);
-            this.button5.Text = "抓取日志";
-            this.button5.UseVisualStyleBackColor = true;
-            this.button5.Click += new System.EventHandler(this.button5_Click);
+            this.buttonGetLogs.Location = new System.Drawing.Point(10, 78);
+            this.buttonGetLogs.Name = "buttonGetLogs";
+            this.buttonGetLogs.Size = new System.Drawing.Size(120, 28);
+            this.buttonGetLogs.Text = "抓取日志";
+            this.buttonGetLogs.UseVisualStyleBackColor = true;
+            this.buttonGetLogs.Click += new System.EventHandler(this.buttonGetLogs_Click);
             //
             // columnDeviceID
             //
@@ -1652,8 +1652,8 @@ namespace qiyeManager
             this.Controls.Add(this.buttonEXE);
             this.Name = "FormMain";
             this.Text = "qiyeManager";
-            this.Load += new System.EventHandler(this.Form1_Load);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Form2_FormClosing);
+            this.Load += new System.EventHandler(this.FormMain_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormMain_FormClosing);
             this.Resize += new System.EventHandler(this.FormMain_Resize);
             this.groupBox6.ResumeLayout(false);
             this.groupBox6.PerformLayout();

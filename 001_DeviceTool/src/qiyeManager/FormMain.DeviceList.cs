@@ -572,7 +572,7 @@ namespace qiyeManager
         }
         
         // 窗体加载过程-
-        private void Form1_Load(object sender, EventArgs e)
+        private void FormMain_Load(object sender, EventArgs e)
         {
 
             iniFileName = Application.StartupPath + "\\" + ".configrution";
@@ -652,7 +652,7 @@ namespace qiyeManager
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Form2_FormClosing(object sender, FormClosingEventArgs e)
+        private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             System.Diagnostics.Process.GetCurrentProcess().Kill();
         }

@@ -785,7 +785,7 @@ namespace qiyeManager
 
         }
 
-        private void textBox1_TextChanged(object sender, EventArgs e)
+        private void textBoxMac_TextChanged(object sender, EventArgs e)
         {
 
         }
@@ -932,10 +932,10 @@ namespace qiyeManager
                     string strMac = "";
                     string[] items;
 
-                    if (textBox1.Text.Length > 0)
+                    if (textBoxMac.Text.Length > 0)
                     {
 
-                        strMac = textBox1.Text;
+                        strMac = textBoxMac.Text;
                     }
                     else
                     {

@@ -193,11 +193,11 @@ namespace qiyeManager
         private Button button2;
         private TabPage tabPageMac;
         private Button burnmac;
-        private TextBox textBox1;
+        private TextBox textBoxMac;
         private TabPage tabPageDebug;
-        private Button button3;
-        private Button button4;
-        private Button button5;
+        private Button buttonCaptureScreen;
+        private Button buttonGetPic;
+        private Button buttonGetLogs;
         private ColumnHeader columnMac;
         private Button buttonLedG;
         private Button buttonLedR;
@@ -244,7 +244,7 @@ namespace qiyeManager
         private Button btn_bodyradar;
         private TextBox textBox_BodyRadar;
         private Label label32;
-        private Button btn_BodyRaday_2;
+        private Button btn_bodyradar2;
         private TextBox textBox_BodyRadar2;
         private Label label33;
         private Button BTIN_LOCK_RESET;

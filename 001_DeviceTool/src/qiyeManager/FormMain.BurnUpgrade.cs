@@ -403,7 +403,7 @@ namespace qiyeManager
                         case 3:typeByte[0] = 51; break;
                         case 4:typeByte[0] = 50; break;
                     }
-                    msgByte = (byte[])typeByte.Concat(msgByte).ToArray();
+                    msgByte = typeByte.Concat(msgByte).ToArray();
                 }
                 byte[] BufByte = BitConverter.GetBytes((Int16)(msgByte.Length + 2)).Concat(msgByte).ToArray();
                 if (bw !=null && tcpClient.Connected)
@@ -697,7 +697,7 @@ namespace qiyeManager
             Dictionary<string, object> data2 = (Dictionary<string, object>)reply["data"];
             Dictionary<string, string> verify_data = new Dictionary<string, string>();
             verify_data["serial"] = data2["serial"].ToString();
-            verify_data["time"] = (data2["time"]).ToString();
+            verify_data["time"] = data2["time"].ToString();
             verify_data["code"] = userAndCode["code"].ToString();
             verify_data["longserial"] = longserial;
             verify_data["user"] = userAndCode["user"].ToString();
@@ -759,7 +759,7 @@ namespace qiyeManager
                 return AesDecrypt(str, m_strKey);
             }catch(FileNotFoundException ex)
             {
-                MessageBox.Show("请添加密匙文件," + ex.Message.ToString());
+                MessageBox.Show("请添加密匙文件," + ex.Message);
                 return "";
             }
         }

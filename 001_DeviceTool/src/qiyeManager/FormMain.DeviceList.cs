@@ -217,8 +217,7 @@ namespace qiyeManager
                 textNewSerial.Text = "";
                 Match matchOk = Regex.Match(recv_sn_string, "set device id OK");
                 Match matchId = Regex.Match(recv_sn_string, ", id=[^ ]*");
-                string[] split = { "=" };
-                string[] splitID = matchId.Value.Split(split[0][0]);
+                string[] splitID = matchId.Value.Split('=');
                 if (splitID.Length != 2)
                 {
                     MessageBox.Show("正则匹配设备ID错误,值=" + matchId.Value);
@@ -238,8 +237,7 @@ namespace qiyeManager
             else if (Regex.IsMatch(recv_sn_string, "ActResp: recover device id*"))
             {
                 Match matchId = Regex.Match(recv_sn_string, ", id=[^ ]*");
-                string[] split = { "=" };
-                string[] splitID = matchId.Value.Split(split[0][0]);
+                string[] splitID = matchId.Value.Split('=');
                 if (splitID.Length != 2)
                 {
                     MessageBox.Show("正则匹配设备ID错误,值=" + matchId.Value);
@@ -264,16 +262,15 @@ namespace qiyeManager
             }
             else if (Regex.IsMatch(recv_sn_string, "Factory: set qiye_info*"))
             {
-                MessageBox.Show(recv_sn_string.ToString());
+                MessageBox.Show(recv_sn_string);
                 return;
             }
             else if (Regex.IsMatch(recv_sn_string, "ActResp: get cardid*"))  //IC卡存储增加卡启动读取的功能
             {
                 Match matchId = Regex.Match(recv_sn_string, "id=[0-9a-z]+");
-                string[] split1 = { "=" };
-                string cardDeviceId = matchId.Value.Split(split1[0][0])[1];
-                string addNo = Regex.Match(recv_sn_string, "addNo=[^ ]*").Value.Split(split1[0][0])[1];
-                string delNo = Regex.Match(recv_sn_string, "delNo=[^ ]*").Value.Split(split1[0][0])[1];
+                string cardDeviceId = matchId.Value.Split('=')[1];
+                string addNo = Regex.Match(recv_sn_string, "addNo=[^ ]*").Value.Split('=')[1];
+                string delNo = Regex.Match(recv_sn_string, "delNo=[^ ]*").Value.Split('=')[1];
                 txAddNo.Text = addNo;
                 txDelNo.Text = delNo;
                 return;
@@ -294,7 +291,7 @@ namespace qiyeManager
                     MessageBox.Show("11正则匹配设备ID错误,值=" + recv_sn_string);
                     return;
                 }
-                MessageBox.Show(recv_sn_string.ToString());
+                MessageBox.Show(recv_sn_string);
                 FileAdd("./sn.txt", splitSn[1]);
                 FileAdd("./sn.txt", "\r\n");
 
@@ -311,10 +308,9 @@ namespace qiyeManager
                 Match matchSn = Regex.Match(recv_sn_string, "sn:[0-9a-z]+");
                 Match matchIp = Regex.Match(recv_sn_string, "ip=[0-9a-zA-Z:.]+");
                 Match matchFileName = Regex.Match(recv_sn_string, "fileName=[0-9a-zA-Z_.]+");
-                string[] split = { "=" };
                 string picSn = matchSn.Value.Split(':')[1];
-                string recv_pic_addr = matchIp.Value.Split(split[0][0])[1];
-                string pic_name = matchFileName.Value.Split(split[0][0])[1];
+                string recv_pic_addr = matchIp.Value.Split('=')[1];
+                string pic_name = matchFileName.Value.Split('=')[1];
                 if (pic_name.Equals("NA"))
                 {
                     if (downloadPicNum == 0)

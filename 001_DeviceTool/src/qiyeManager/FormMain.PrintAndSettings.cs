@@ -8,21 +8,14 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Net.WebSockets;
-using System.Reflection.Emit;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
-using qiyeManager;
-
-using System.Text;
-using System.Net;
-using System.Net.Sockets;
 
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
 using System.Runtime.InteropServices;
-using qiyeManager;
 using System.Web.Script.Serialization;
 using zdDeviceTool;
 
@@ -267,9 +260,7 @@ namespace qiyeManager
 
                 if (pp.Length == 2)
                 {
-                    var name1 = pp[0];
-                    var value2 = pp[1];
-                    mapRoot[name1] = value2;
+                    mapRoot[pp[0]] = pp[1];
                 }
             }
 
@@ -310,9 +301,7 @@ namespace qiyeManager
 
                     if (pp.Length == 2)
                     {
-                        var name1 = pp[0];
-                        var value2 = pp[1];
-                        mapOneChild[name1] = value2;
+                        mapOneChild[pp[0]] = pp[1];
                     }
                 }
 
@@ -584,7 +573,7 @@ namespace qiyeManager
             Dictionary<string, object> mapCmd = new Dictionary<string, object>();
             mapCmd["cmd"] = "set_qr_url";
             mapCmd["url"] = txQRURL.Text.Replace(" ", string.Empty);
-            string jsonCmd = m_seriallize.Serialize(mapCmd);
+            string jsonCmd = m_serializer.Serialize(mapCmd);
 
             if (strIPAddress.Length == 0)
             {
@@ -603,9 +592,7 @@ namespace qiyeManager
             StreamWriter sw = new StreamWriter(ns);
 
             // send  
-            string send = jsonCmd;
-
-            sw.WriteLine(send);
+            sw.WriteLine(jsonCmd);
             sw.Flush();
 
             // recive  
@@ -615,7 +602,7 @@ namespace qiyeManager
                 recive += sr.ReadLine();
             }
 
-            Dictionary<string, object> mapResult = m_seriallize.Deserialize<Dictionary<string, object>>(recive);
+            Dictionary<string, object> mapResult = m_serializer.Deserialize<Dictionary<string, object>>(recive);
             if((Int32)mapResult["code"] != 20000)
             {
                 System.Windows.Forms.MessageBox.Show("设置失败");
@@ -647,7 +634,7 @@ namespace qiyeManager
 
             Dictionary<string, object> mapCmd = new Dictionary<string, object>();
             mapCmd["cmd"] = "empty_set";
-            string jsonCmd = m_seriallize.Serialize(mapCmd);
+            string jsonCmd = m_serializer.Serialize(mapCmd);
 
             if (strIPAddress.Length == 0)
             {
@@ -666,9 +653,7 @@ namespace qiyeManager
             StreamWriter sw = new StreamWriter(ns);
 
             // send  
-            string send = jsonCmd;
-
-            sw.WriteLine(send);
+            sw.WriteLine(jsonCmd);
             sw.Flush();
 
             // recive  
@@ -678,7 +663,7 @@ namespace qiyeManager
                 recive += sr.ReadLine();
             }
 
-            Dictionary<string, object> mapResult = m_seriallize.Deserialize<Dictionary<string, object>>(recive);
+            Dictionary<string, object> mapResult = m_serializer.Deserialize<Dictionary<string, object>>(recive);
             if ((Int32)mapResult["code"] != 20000)
             {
                 System.Windows.Forms.MessageBox.Show("设置失败");

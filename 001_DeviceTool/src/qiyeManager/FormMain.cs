@@ -80,7 +80,6 @@ namespace qiyeManager
         private string sDeviceTypeList = "";
         private Mutex mutex = new Mutex();
         private JavaScriptSerializer m_serializer = new JavaScriptSerializer();
-        private JavaScriptSerializer m_seriallize = new JavaScriptSerializer();
         private string m_strKey = "zdDeviceTool_qiyeManager_key_hex";
 
         private IContainer components;
@@ -433,7 +432,7 @@ namespace qiyeManager
 
                     string value = Encoding.Default.GetString(recv);
                     SendMessage(hWnd, MESSAGE_UPGRADE_MSG, Marshal.StringToHGlobalAnsi(value), IntPtr.Zero);
-                    Dictionary<String, Object> root = (Dictionary<String, Object>)m_serializer.Deserialize<Dictionary<String, Object>>(value);
+                    Dictionary<String, Object> root = m_serializer.Deserialize<Dictionary<String, Object>>(value);
                     string serialid = root["serial"].ToString();
                     int error = (System.Int32)root["err"];
                     int process = (System.Int32)root["process"];
@@ -514,8 +513,8 @@ namespace qiyeManager
         private void ThreadTCPUpgrade(object obj)
         {
             int hWnd = FindWindow(null, FORM_MAIN_NAME);
-            UpgradeThreadPack upTPack = (obj as UpgradeThreadPack?).Value;
-            Socket socket = (obj as UpgradeThreadPack?).Value.client;
+            UpgradeThreadPack upTPack = (UpgradeThreadPack)obj;
+            Socket socket = upTPack.client;
             if (!getAllStreamFromFile(upTPack.filepath))
             {
                 return;
@@ -534,7 +533,7 @@ namespace qiyeManager
             try
             {
                 socket.Send(headSend);
-                int length = (int)streamData.Length;
+                int length = streamData.Length;
                 int todoLen = length;
                 float send=0;
                 while (todoLen > 0)
@@ -547,7 +546,7 @@ namespace qiyeManager
                     float process = send / length * 100;
                     byte[] processByte = BitConverter.GetBytes((int)process);
                     byte[] lenByte = BitConverter.GetBytes(retLen);
-                    byte[] rget = BitConverter.GetBytes(fileType.Length + processByte.Length + lenByte.Length + 4 + (int)bArrySend.Length)//len
+                    byte[] rget = BitConverter.GetBytes(fileType.Length + processByte.Length + lenByte.Length + 4 + bArrySend.Length)//len
                         .Concat(fileType)//type
                         .Concat(processByte)//length
                         .Concat(lenByte)
@@ -570,8 +569,7 @@ namespace qiyeManager
             catch (Exception e)
             {
                 Console.WriteLine("空间名：" + e.Source + "；\n方法名：" + e.TargetSite + "\n故障点：" + e.StackTrace.Substring(e.StackTrace.LastIndexOf("\\") + 1, e.StackTrace.Length - e.StackTrace.LastIndexOf("\\") - 1) + "\n错误提示：" + e.Message);
-                int sendSucessCount = (int)-1;
-                SendMessage(hWnd, MESSAGE_SHOW_ERROR_MSG, (IntPtr)(sendSucessCount), Marshal.StringToHGlobalAnsi(upTPack.serial));
+                SendMessage(hWnd, MESSAGE_SHOW_ERROR_MSG, (IntPtr)(-1), Marshal.StringToHGlobalAnsi(upTPack.serial));
             }
         }
 
@@ -618,7 +616,7 @@ namespace qiyeManager
             }else if(msg.Msg == MESSAGE_UPGRADE_MSG)
             {
                 string value = Marshal.PtrToStringAnsi(msg.WParam);
-                Dictionary<String, Object> root = (Dictionary<String, Object>)m_serializer.Deserialize<Dictionary<String, Object>>(value);
+                Dictionary<String, Object> root = m_serializer.Deserialize<Dictionary<String, Object>>(value);
                 string serialid = root["serial"].ToString();
                 int error = (System.Int32)root["err"];
                 int process = (System.Int32)root["process"];

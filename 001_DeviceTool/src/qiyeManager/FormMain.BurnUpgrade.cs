@@ -675,15 +675,15 @@ namespace qiyeManager
             string strMsg = http_build_query(data.OrderBy(o => o.Key).ToDictionary(o => o.Key, p => p.Value));
             Log("strSha: " + (data["code"].Length > 0 ? strMsg.Replace(data["code"], "***") : strMsg));
             MD5 sMD5 = MD5.Create();
-            byte[] sha = System.Text.Encoding.Default.GetBytes(strMsg);
-            byte[] sha2 = sMD5.ComputeHash(sha);
+            byte[] msgBytes = System.Text.Encoding.Default.GetBytes(strMsg);
+            byte[] hashBytes = sMD5.ComputeHash(msgBytes);
 
-            String strSha = null;
-            foreach (byte b in sha2)
+            String strHash = null;
+            foreach (byte b in hashBytes)
             {
-                strSha += b.ToString("x2");
+                strHash += b.ToString("x2");
             }
-            data["hash"] = strSha;
+            data["hash"] = strHash;
 
             string checkResult = Routine.RegisterDevice(data);
             Log("strReply:" + checkResult);
@@ -703,19 +703,19 @@ namespace qiyeManager
             verify_data["user"] = userAndCode["user"].ToString();
             string strMsg2 = http_build_query(verify_data.OrderBy(o => o.Key).ToDictionary(o => o.Key, p => p.Value));
 
-            byte[] sha3 = System.Text.Encoding.Default.GetBytes(strMsg2);
-            byte[] sha4 = sMD5.ComputeHash(sha3);
+            byte[] verifyBytes = System.Text.Encoding.Default.GetBytes(strMsg2);
+            byte[] verifyHashBytes = sMD5.ComputeHash(verifyBytes);
 
-            String str2 = null;
-            foreach (byte b in sha4)
+            String strVerifyHash = null;
+            foreach (byte b in verifyHashBytes)
             {
-                str2 += b.ToString("x2");
+                strVerifyHash += b.ToString("x2");
             }
 
-            if (data2["hash"].ToString() != str2)
+            if (data2["hash"].ToString() != strVerifyHash)
             {
                 Log("requesthash:" + data2["hash"].ToString());
-                Log("verifyhash:" + str2);
+                Log("verifyhash:" + strVerifyHash);
                 return;
             }
             else

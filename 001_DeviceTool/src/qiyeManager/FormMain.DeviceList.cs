@@ -150,18 +150,18 @@ namespace qiyeManager
                 //绘制UI设备列表
                 ListViewItem lvi = new ListViewItem(device_id);
                 matchId = Regex.Match(recv_sn_string, "mac=[0-9a-zA-Z:]+");
-                string[] testmac = matchId.Value.Split('=');
+                string[] splitMac = matchId.Value.Split('=');
                 lvi.SubItems.Add(fwVer);//软件版本   
                 lvi.SubItems.Add(strHardware);//硬件类型
 
                 lvi.SubItems.Add(strAddr);//设备IP
-                if (testmac.Length == 2)
+                if (splitMac.Length == 2)
                 {
-                    if (testmac[1].StartsWith("00:01:02"))
+                    if (splitMac[1].StartsWith("00:01:02"))
                     {
                         lvi.BackColor = Color.Red;
                     }
-                    lvi.SubItems.Add(testmac[1]);
+                    lvi.SubItems.Add(splitMac[1]);
                 }
                 else
                 {

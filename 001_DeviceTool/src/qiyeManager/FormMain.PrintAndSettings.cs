@@ -62,22 +62,22 @@ namespace qiyeManager
 
             var item = from o in map orderby o.Key select o;
 
-            String strSha = http_build_query(item.ToDictionary(o => o.Key, p => p.Value));
+            String strQuery = http_build_query(item.ToDictionary(o => o.Key, p => p.Value));
 
 
             MD5 md5Hash = MD5.Create();
             // Convert the input string to a byte array and compute the hash.
-            byte[] data = md5Hash.ComputeHash( Encoding.Default.GetBytes(strSha));
+            byte[] data = md5Hash.ComputeHash( Encoding.Default.GetBytes(strQuery));
 
-            string hsha = null;
+            string strHash = null;
             // Loop through each byte of the hashed data 
             // and format each one as a hexadecimal string.
             for (int i = 0; i < data.Length; i++)
             {
-                hsha += data[i].ToString("x2");
+                strHash += data[i].ToString("x2");
             }
 
-            map["hash"] = hsha;
+            map["hash"] = strHash;
 
             string strReply = Routine.RegisterDevice(map);
             Log("strReply:" + strReply);
@@ -100,8 +100,8 @@ namespace qiyeManager
             mapVerify["longserial"] = strOldSerial;
             mapVerify["user"] = jsonKey["user"].ToString();
             var itemVerify = from o in mapVerify orderby o.Key select o;
-            String strInerSha = http_build_query(itemVerify.ToDictionary(o => o.Key, p => p.Value));
-            byte[] input = Encoding.Default.GetBytes(strInerSha);
+            String strQueryInner = http_build_query(itemVerify.ToDictionary(o => o.Key, p => p.Value));
+            byte[] input = Encoding.Default.GetBytes(strQueryInner);
             byte[] dataHash = md5Hash.ComputeHash(input);
             string strHashInner = null;
             for (int i = 0; i < dataHash.Length; i++)

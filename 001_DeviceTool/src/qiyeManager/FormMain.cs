@@ -412,7 +412,7 @@ namespace qiyeManager
             Socket socket=obj as Socket;
             int hWnd=FindWindow(null,FORM_MAIN_NAME);
             byte[] head = new byte[4];
-            string x;
+            string message;
             while (socket.Connected)
             {
                 try
@@ -436,8 +436,8 @@ namespace qiyeManager
                     string serialid = root["serial"].ToString();
                     int error = (System.Int32)root["err"];
                     int process = (System.Int32)root["process"];
-                    x = root["msg"].ToString();
-                    if(process == 100 || x == "upgrade finished")
+                    message = root["msg"].ToString();
+                    if(process == 100 || message == "upgrade finished")
                     {
                         socket.Close();
                         break;
@@ -546,14 +546,14 @@ namespace qiyeManager
                     float process = send / length * 100;
                     byte[] processByte = BitConverter.GetBytes((int)process);
                     byte[] lenByte = BitConverter.GetBytes(retLen);
-                    byte[] rget = BitConverter.GetBytes(fileType.Length + processByte.Length + lenByte.Length + 4 + bArrySend.Length)//len
+                    byte[] filePacket = BitConverter.GetBytes(fileType.Length + processByte.Length + lenByte.Length + 4 + bArrySend.Length)//len
                         .Concat(fileType)//type
                         .Concat(processByte)//length
                         .Concat(lenByte)
                         .Concat(bArrySend).ToArray();//file
-                    socket.Send(rget);
-                    int sendSucessCount = (int)process;
-                    SendMessage(hWnd, MESSAGE_SEND_FILE_MSG, (IntPtr)sendSucessCount, Marshal.StringToHGlobalAnsi(upTPack.serial));
+                    socket.Send(filePacket);
+                    int sendPercent = (int)process;
+                    SendMessage(hWnd, MESSAGE_SEND_FILE_MSG, (IntPtr)sendPercent, Marshal.StringToHGlobalAnsi(upTPack.serial));
                 }
                 Byte[] endType = BitConverter.GetBytes(TCP_UPGRADE_END);
                 Byte[] lengthByte = BitConverter.GetBytes(length);
@@ -620,7 +620,7 @@ namespace qiyeManager
                 string serialid = root["serial"].ToString();
                 int error = (System.Int32)root["err"];
                 int process = (System.Int32)root["process"];
-                string x = root["msg"].ToString();
+                string message = root["msg"].ToString();
 
                 foreach (ListViewItem item in deviceListview.Items)
                 {
@@ -643,7 +643,7 @@ namespace qiyeManager
                         }
                         else
                         {
-                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "更新失败:" + x;
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "更新失败:" + message;
                             buttonUpdate.Enabled = true;
                         }
                         break;
@@ -657,23 +657,23 @@ namespace qiyeManager
             }else if(msg.Msg == MESSAGE_SEND_FILE_MSG)
             {
                 IntPtr retValue = msg.WParam;
-                int sendSucessCount = retValue.ToInt32();
+                int sendPercent = retValue.ToInt32();
                 string data = Marshal.PtrToStringAnsi(msg.LParam);
                 foreach (ListViewItem item in deviceListview.Items)
                 {
                     if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == data)
                     {
-                        if (sendSucessCount == 0)
+                        if (sendPercent == 0)
                         {
                             item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "开始下载软件";
                         }
-                        else if (sendSucessCount == 100)
+                        else if (sendPercent == 100)
                         {
                             item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "设备正在更新软件";
                         }
                         else
                         {
-                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "下载中:" + sendSucessCount.ToString();
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "下载中:" + sendPercent.ToString();
                         }
                         break;
                     }
@@ -681,19 +681,19 @@ namespace qiyeManager
             }else if(msg.Msg == MESSAGE_SHOW_ERROR_MSG)
             {
                 IntPtr retValue = msg.WParam;
-                int sendSucessCount = retValue.ToInt32();
+                int errorCode = retValue.ToInt32();
                 string data = Marshal.PtrToStringAnsi(msg.LParam);
                 foreach (ListViewItem item in deviceListview.Items)
                 {
                     if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == data)
                     {
-                        if (sendSucessCount == -1)
+                        if (errorCode == -1)
                         {
                             item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "设备离线，请重试";
                         }
                         else
                         {
-                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "ErrCode:" + sendSucessCount.ToString();
+                            item.SubItems[deviceListview.Columns.IndexOf(columnDescrip)].Text = "ErrCode:" + errorCode.ToString();
                         }
                         break;
                     }

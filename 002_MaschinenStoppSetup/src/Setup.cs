@@ -29,11 +29,7 @@ namespace MaschinenStoppSetup
         [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
         public void InitializeComponent()
         {
-#line 4 "..\..\App.xaml"
             this.StartupUri = new System.Uri("MainWindow.xaml", System.UriKind.Relative);
-            
-#line default
-#line hidden
         }
         
         /// <summary>
@@ -221,9 +217,9 @@ namespace MaschinenStoppSetup
 
                     IWshRuntimeLibrary.WshShell oShell = (IWshRuntimeLibrary.WshShell)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
                     IWshRuntimeLibrary.IWshShortcut link = oShell.CreateShortcut(@"C:\Users\Public\Desktop\USBSecure Administrator.lnk") as IWshRuntimeLibrary.IWshShortcut;
-                    string luk = strServerProgPath.Replace("\\USBSecure.exe", "\\USBSecure-Admin.exe");
-                    luk = luk.Replace("\"", "");
-                    link.IconLocation = luk;
+                    string iconLocation = strServerProgPath.Replace("\\USBSecure.exe", "\\USBSecure-Admin.exe");
+                    iconLocation = iconLocation.Replace("\"", "");
+                    link.IconLocation = iconLocation;
                     link.Arguments = "";
                     link.TargetPath = strServerProgPath.Replace("\\USBSecure.exe", "\\USBSecure-Admin.exe");
                     link.WindowStyle = 1;// Normal

@@ -33,17 +33,17 @@ namespace DeviceTool
 
                 Node parent = null;
                 var key = string.Empty;
-                var z = 0;
+                var depth = 0;
                 var expand_inner = true;
                 var mystatus = "";
-                var nnn = nodeLine.Split(new[] { "||" }, StringSplitOptions.None);
-                for (var i = 0; i < nnn.Length - 2; ++i)
+                var nodeParts = nodeLine.Split(new[] { "||" }, StringSplitOptions.None);
+                for (var i = 0; i < nodeParts.Length - 2; ++i)
                 {
-                    var nn = nnn[i];
+                    var nodeName = nodeParts[i];
 
-                    if (mainw.gl_ShowHiddenDevices || (!(nn.ToLower().StartsWith("microsoft") && nn.ToLower().Contains("miniport")) && !(nn.ToLower().StartsWith("wan") && nn.ToLower().Contains("miniport")) && !(nn.ToLower().StartsWith("microsoft isatap") || nn.ToLower().StartsWith("microsoft-isatap") || nn.ToLower().StartsWith("teredo") || nn.ToLower().StartsWith("isatap.") || nn.ToLower().StartsWith("microsoft kernel debug network adapter") || nn.ToLower().StartsWith("microsoft failover cluster virtual adapter") || nn.ToLower().Contains("virtual adapter")) && !(nn.ToLower().Contains("async") && nn.ToLower().Contains("ras")) && (!(nn.ToLower().Contains("ndis") && nn.ToLower().Contains("virtual"))) && !(nodeLine.Contains(mainw.gls("||Nicht-PnP-Treiber||")) || nodeLine.Contains(mainw.gls("||Smartcardfilter||")) || nodeLine.Contains(mainw.gls("||Speichervolumes ||")))))
+                    if (mainw.gl_ShowHiddenDevices || (!(nodeName.ToLower().StartsWith("microsoft") && nodeName.ToLower().Contains("miniport")) && !(nodeName.ToLower().StartsWith("wan") && nodeName.ToLower().Contains("miniport")) && !(nodeName.ToLower().StartsWith("microsoft isatap") || nodeName.ToLower().StartsWith("microsoft-isatap") || nodeName.ToLower().StartsWith("teredo") || nodeName.ToLower().StartsWith("isatap.") || nodeName.ToLower().StartsWith("microsoft kernel debug network adapter") || nodeName.ToLower().StartsWith("microsoft failover cluster virtual adapter") || nodeName.ToLower().Contains("virtual adapter")) && !(nodeName.ToLower().Contains("async") && nodeName.ToLower().Contains("ras")) && (!(nodeName.ToLower().Contains("ndis") && nodeName.ToLower().Contains("virtual"))) && !(nodeLine.Contains(mainw.gls("||Nicht-PnP-Treiber||")) || nodeLine.Contains(mainw.gls("||Smartcardfilter||")) || nodeLine.Contains(mainw.gls("||Speichervolumes ||")))))
                     {
-                        if (z > 0)
+                        if (depth > 0)
                         {
                             expand_inner = false;
                         }
@@ -52,13 +52,13 @@ namespace DeviceTool
                             expand_inner = true;
                         }
 
-                        key += "|" + nn;
+                        key += "|" + nodeName;
                         Node node;
                         if (!nodeCache.TryGetValue(key, out node))
                         {
                             try
                             {
-                                MyIndex = int.Parse(nnn[nnn.Length - 1]);
+                                MyIndex = int.Parse(nodeParts[nodeParts.Length - 1]);
                             }
                             catch (Exception ex)
                             {
@@ -67,12 +67,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||USB-Controller||")))
                             {
                                 mystatus = "USB-Controller_Unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "USB-Controller_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "USB-Controller.png";
                                 }
@@ -81,12 +81,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Netzwerkadapter||")))
                             {
                                 mystatus = "Netzwerkadapter_Unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Netzwerkadapter_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Netzwerkadapter.png";
                                 }
@@ -95,12 +95,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Tragbare Geräte||")))
                             {
                                 mystatus = "PortableDevices_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "PortableDevices_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "PortableDevices.png";
                                 }
@@ -109,12 +109,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Laufwerke||")))
                             {
                                 mystatus = "DiskDrives_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "DiskDrives_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "DiskDrives.png";
                                 }
@@ -123,12 +123,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||DVD/CD-ROM-Laufwerke||")))
                             {
                                 mystatus = "DVD-CD-ROM-Drive_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "DVD-CD-ROM-Drive_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "DVD-CD-ROM-Drive.png";
                                 }
@@ -137,12 +137,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Akkus||")))
                             {
                                 mystatus = "Akku_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Akku_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Akku.png";
                                 }
@@ -151,12 +151,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Andere Geräte||")))
                             {
                                 mystatus = "OtherDevices_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "OtherDevices_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "OtherDevices.png";
                                 }
@@ -165,12 +165,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Anschlüsse (COM & LPT)||")))
                             {
                                 mystatus = "Port_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Port_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Port.png";
                                 }
@@ -179,12 +179,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Audio-, Video- und Gamecontroller||")))
                             {
                                 mystatus = "Audio_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Audio_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Audio.png";
                                 }
@@ -193,12 +193,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Biometrische Geräte||")))
                             {
                                 mystatus = "Biometric_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Biometric_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Biometric.png";
                                 }
@@ -207,12 +207,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Bluetooth ||")))
                             {
                                 mystatus = "Bluetooth_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Bluetooth_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Bluetooth.png";
                                 }
@@ -221,12 +221,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Computer||")))
                             {
                                 mystatus = "Computer_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Computer_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Computer.png";
                                 }
@@ -235,12 +235,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Eingabegeräte||")))
                             {
                                 mystatus = "Eingabegeraete_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Eingabegeraete_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Eingabegeraete.png";
                                 }
@@ -249,12 +249,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Grafikkarten||")))
                             {
                                 mystatus = "Grafikkarte_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Grafikkarte_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Grafikkarte.png";
                                 }
@@ -263,12 +263,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||IDE ATA/ATAPI-Controller||")))
                             {
                                 mystatus = "IdeAtaAtapi-Controller_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "IdeAtaAtapi-Controller_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "IdeAtaAtapi-Controller.png";
                                 }
@@ -277,12 +277,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||IEEE 1394 Bus-Hostcontroller||")))
                             {
                                 mystatus = "IEEE1394Hostcontroller_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "IEEE1394Hostcontroller_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "IEEE1394Hostcontroller.png";
                                 }
@@ -291,12 +291,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Mäuse und andere Zeigegeräte||")))
                             {
                                 mystatus = "Mouse_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Mouse_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Mouse.png";
                                 }
@@ -305,12 +305,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Monitore||")))
                             {
                                 mystatus = "Monitors_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Monitors_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Monitors.png";
                                 }
@@ -319,12 +319,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Prozessoren||")))
                             {
                                 mystatus = "CPU_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "CPU_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "CPU.png";
                                 }
@@ -333,12 +333,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Sensoren||")))
                             {
                                 mystatus = "Sensoren_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Sensoren_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Sensoren.png";
                                 }
@@ -347,12 +347,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Sicherheitsgeräte||")))
                             {
                                 mystatus = "Sicherheitsgeraete_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Sicherheitsgeraete_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Sicherheitsgeraete.png";
                                 }
@@ -361,12 +361,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Speichertechnologietreiber||")))
                             {
                                 mystatus = "Speichertechnologietreiber_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Speichertechnologietreiber_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Speichertechnologietreiber.png";
                                 }
@@ -375,12 +375,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Systemgeräte||")))
                             {
                                 mystatus = "Systemgeraete_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Systemgeraete_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Systemgeraete.png";
                                 }
@@ -389,12 +389,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Bildverarbeitungsgeräte||")))
                             {
                                 mystatus = "ImagingDevices_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "ImagingDevices_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "ImagingDevices.png";
                                 }
@@ -403,12 +403,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Diskettenlaufwerkcontroller||")))
                             {
                                 mystatus = "Diskettenlaufwerkcontroller_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Diskettenlaufwerkcontroller_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Diskettenlaufwerkcontroller.png";
                                 }
@@ -417,12 +417,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Diskettenlaufwerke||")))
                             {
                                 mystatus = "FloppyDisk_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "FloppyDisk_Disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "FloppyDisk.png";
                                 }
@@ -431,12 +431,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Tastaturen||")))
                             {
                                 mystatus = "Keyboard_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Keyboard_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Keyboard.png";
                                 }
@@ -445,12 +445,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Druckwarteschlangen||")))
                             {
                                 mystatus = "Druckwarteschlangen_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Druckwarteschlangen_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Druckwarteschlangen.png";
                                 }
@@ -459,12 +459,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Drucker||")))
                             {
                                 mystatus = "Druckwarteschlangen_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Druckwarteschlangen_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Druckwarteschlangen.png";
                                 }
@@ -473,12 +473,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Softwaregeräte||")))
                             {
                                 mystatus = "SoftwareDevices_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "SoftwareDevices_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "SoftwareDevices.png";
                                 }
@@ -487,12 +487,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Speichercontroller||")))
                             {
                                 mystatus = "Speichercontroller_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Speichercontroller_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Speichercontroller.png";
                                 }
@@ -501,12 +501,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||WSD Druckprovider||")))
                             {
                                 mystatus = "DefaultComputerIcon_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "DefaultComputerIcon_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "DefaultComputerIcon.png";
                                 }
@@ -515,12 +515,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Audioeingänge und -ausgänge||")))
                             {
                                 mystatus = "Audio_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Audio_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Audio.png";
                                 }
@@ -529,12 +529,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Speichervolumes ||")))
                             {
                                 mystatus = "DiskDrives_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "DiskDrives_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "DiskDrives.png";
                                 }
@@ -543,12 +543,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Smartcard-Leser||")))
                             {
                                 mystatus = "Smartcard-Leser_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Smartcard-Leser_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Smartcard-Leser.png";
                                 }
@@ -557,12 +557,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Nicht-PnP-Treiber||")))
                             {
                                 mystatus = "Nicht-PNP-Treiber.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Nicht-PNP-Treiber.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Nicht-PNP-Treiber.png";
                                 }
@@ -571,12 +571,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Smartcardfilter||")))
                             {
                                 mystatus = "Smartcard-Leser_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Smartcard-Leser_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Smartcard-Leser.png";
                                 }
@@ -585,12 +585,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Firmware||")))
                             {
                                 mystatus = "Firmware_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Firmware_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Firmware.png";
                                 }
@@ -599,12 +599,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||SD-Hostadapter||")))
                             {
                                 mystatus = "SD-Hostadapter_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "SD-Hostadapter_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "SD-Hostadapter.png";
                                 }
@@ -613,12 +613,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Intel(R) Dynamic Platform and Thermal Framework Manager||")))
                             {
                                 mystatus = "Systemgeraete_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Systemgeraete_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Systemgeraete.png";
                                 }
@@ -627,12 +627,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Kameras||")))
                             {
                                 mystatus = "Kameras.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Kameras_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Kameras.png";
                                 }
@@ -641,12 +641,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||DAQCard||")))
                             {
                                 mystatus = "Systemgeraete_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Systemgeraete_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Systemgeraete.png";
                                 }
@@ -655,12 +655,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||USB-Geräte||")))
                             {
                                 mystatus = "USB-Controller_Unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "USB-Controller_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "USB-Controller.png";
                                 }
@@ -669,12 +669,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||USB-Connector-Manager||")))
                             {
                                 mystatus = "USB-Controller_Unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "USB-Controller_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "USB-Controller.png";
                                 }
@@ -683,12 +683,12 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Softwarekomponenten||")))
                             {
                                 mystatus = "SoftwareComponents_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "SoftwareComponents_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "SoftwareComponents.png";
                                 }
@@ -697,367 +697,367 @@ namespace DeviceTool
                             if (nodeLine.StartsWith(mainw.hostname + mainw.gls("||Systemmanagement-Geräte||")))
                             {
                                 mystatus = "Systemgeraete_unknown.png";
-                                if (nnn[nnn.Length - 2] == "22")
+                                if (nodeParts[nodeParts.Length - 2] == "22")
                                 {
                                     mystatus = "Systemgeraete_disabled.png";
                                 }
 
-                                if (nnn[nnn.Length - 2] == "0")
+                                if (nodeParts[nodeParts.Length - 2] == "0")
                                 {
                                     mystatus = "Systemgeraete.png";
                                 }
                             }
 
-                            if (nn == mainw.hostname)
+                            if (nodeName == mainw.hostname)
                             {
                                 MyIndex = 0;
                                 mystatus = "DefaultComputerIcon.png";
                             }
 
-                            if (nn == mainw.gls("USB-Controller"))
+                            if (nodeName == mainw.gls("USB-Controller"))
                             {
                                 expand_inner = mainw.USBController_Expand;
                                 MyIndex = -1;
                                 mystatus = "USB-Controller.png";
                             }
 
-                            if (nn == mainw.gls("Netzwerkadapter"))
+                            if (nodeName == mainw.gls("Netzwerkadapter"))
                             {
                                 expand_inner = mainw.Netzwerkadapter_Expand;
                                 MyIndex = -2;
                                 mystatus = "Netzwerkadapter.png";
                             }
 
-                            if (nn == mainw.gls("Tragbare Geräte"))
+                            if (nodeName == mainw.gls("Tragbare Geräte"))
                             {
                                 expand_inner = mainw.TragbareGeraete_Expand;
                                 MyIndex = -3;
                                 mystatus = "PortableDevices.png";
                             }
 
-                            if (nn == mainw.gls("Laufwerke"))
+                            if (nodeName == mainw.gls("Laufwerke"))
                             {
                                 expand_inner = mainw.Laufwerke_Expand;
                                 MyIndex = -4;
                                 mystatus = "DiskDrives.png";
                             }
 
-                            if (nn == mainw.gls("DVD/CD-ROM-Laufwerke"))
+                            if (nodeName == mainw.gls("DVD/CD-ROM-Laufwerke"))
                             {
                                 expand_inner = mainw.DVDCDROMLaufwerke_Expand;
                                 MyIndex = -5;
                                 mystatus = "DVD-CD-ROM-Drive.png";
                             }
 
-                            if (nn == mainw.gls("Akkus"))
+                            if (nodeName == mainw.gls("Akkus"))
                             {
                                 expand_inner = mainw.Akkus_Expand;
                                 MyIndex = -6;
                                 mystatus = "Akku.png";
                             }
 
-                            if (nn == mainw.gls("Andere Geräte"))
+                            if (nodeName == mainw.gls("Andere Geräte"))
                             {
                                 expand_inner = mainw.AndereGeraete_Expand;
                                 MyIndex = -7;
                                 mystatus = "OtherDevices.png";
                             }
 
-                            if (nn == mainw.gls("Anschlüsse (COM & LPT)"))
+                            if (nodeName == mainw.gls("Anschlüsse (COM & LPT)"))
                             {
                                 expand_inner = mainw.AnschluesseCOMLPT_Expand;
                                 MyIndex = -8;
                                 mystatus = "Port.png";
                             }
 
-                            if (nn == mainw.gls("Audio-, Video- und Gamecontroller"))
+                            if (nodeName == mainw.gls("Audio-, Video- und Gamecontroller"))
                             {
                                 expand_inner = mainw.AudioVideoundGamecontroller_Expand;
                                 MyIndex = -9;
                                 mystatus = "Audio.png";
                             }
 
-                            if (nn == mainw.gls("Biometrische Geräte"))
+                            if (nodeName == mainw.gls("Biometrische Geräte"))
                             {
                                 expand_inner = mainw.BiometrischeGeraete_Expand;
                                 MyIndex = -10;
                                 mystatus = "Biometric.png";
                             }
 
-                            if (nn == mainw.gls("Bluetooth "))
+                            if (nodeName == mainw.gls("Bluetooth "))
                             {
                                 expand_inner = mainw.BluetoothFunkgeraet_Expand;
                                 MyIndex = -11;
                                 mystatus = "Bluetooth.png";
                             }
 
-                            if (nn == mainw.gls("Computer"))
+                            if (nodeName == mainw.gls("Computer"))
                             {
                                 expand_inner = mainw.Computer_Expand;
                                 MyIndex = -12;
                                 mystatus = "Computer.png";
                             }
 
-                            if (nn == mainw.gls("Eingabegeräte"))
+                            if (nodeName == mainw.gls("Eingabegeräte"))
                             {
                                 expand_inner = mainw.Eingabegeraete_Expand;
                                 MyIndex = -13;
                                 mystatus = "Eingabegeraete.png";
                             }
 
-                            if (nn == mainw.gls("Grafikkarten"))
+                            if (nodeName == mainw.gls("Grafikkarten"))
                             {
                                 expand_inner = mainw.Grafikkarten_Expand;
                                 MyIndex = -14;
                                 mystatus = "Grafikkarte.png";
                             }
 
-                            if (nn == mainw.gls("IDE ATA/ATAPI-Controller"))
+                            if (nodeName == mainw.gls("IDE ATA/ATAPI-Controller"))
                             {
                                 expand_inner = mainw.IDEATAATAPIController_Expand;
                                 MyIndex = -15;
                                 mystatus = "IdeAtaAtapi-Controller.png";
                             }
 
-                            if (nn == mainw.gls("IEEE 1394 Bus-Hostcontroller"))
+                            if (nodeName == mainw.gls("IEEE 1394 Bus-Hostcontroller"))
                             {
                                 expand_inner = mainw.IEEE1394BusHostcontroller_Expand;
                                 MyIndex = -16;
                                 mystatus = "IEEE1394Hostcontroller.png";
                             }
 
-                            if (nn == mainw.gls("Mäuse und andere Zeigegeräte"))
+                            if (nodeName == mainw.gls("Mäuse und andere Zeigegeräte"))
                             {
                                 expand_inner = mainw.MaeuseundandereZeigegeraete_Expand;
                                 MyIndex = -17;
                                 mystatus = "Mouse.png";
                             }
 
-                            if (nn == mainw.gls("Monitore"))
+                            if (nodeName == mainw.gls("Monitore"))
                             {
                                 expand_inner = mainw.Monitore_Expand;
                                 MyIndex = -18;
                                 mystatus = "Monitors.png";
                             }
 
-                            if (nn == mainw.gls("Prozessoren"))
+                            if (nodeName == mainw.gls("Prozessoren"))
                             {
                                 expand_inner = mainw.Prozessoren_Expand;
                                 MyIndex = -19;
                                 mystatus = "CPU.png";
                             }
 
-                            if (nn == mainw.gls("Sensoren"))
+                            if (nodeName == mainw.gls("Sensoren"))
                             {
                                 expand_inner = mainw.Sensoren_Expand;
                                 MyIndex = -20;
                                 mystatus = "Sensoren.png";
                             }
 
-                            if (nn == mainw.gls("Sicherheitsgeräte"))
+                            if (nodeName == mainw.gls("Sicherheitsgeräte"))
                             {
                                 expand_inner = mainw.Sicherheitsgeraete_Expand;
                                 MyIndex = -21;
                                 mystatus = "Sicherheitsgeraete.png";
                             }
 
-                            if (nn == mainw.gls("Speichertechnologietreiber"))
+                            if (nodeName == mainw.gls("Speichertechnologietreiber"))
                             {
                                 expand_inner = mainw.Speichertechnologietreiber_Expand;
                                 MyIndex = -22;
                                 mystatus = "Speichertechnologietreiber.png";
                             }
 
-                            if (nn == mainw.gls("Systemgeräte"))
+                            if (nodeName == mainw.gls("Systemgeräte"))
                             {
                                 expand_inner = mainw.Systemgeraete_Expand;
                                 MyIndex = -23;
                                 mystatus = "Systemgeraete.png";
                             }
 
-                            if (nn == mainw.gls("Bildverarbeitungsgeräte"))
+                            if (nodeName == mainw.gls("Bildverarbeitungsgeräte"))
                             {
                                 expand_inner = mainw.Bildverarbeitungsgeraete_Expand;
                                 MyIndex = -24;
                                 mystatus = "ImagingDevices.png";
                             }
 
-                            if (nn == mainw.gls("Diskettenlaufwerkcontroller"))
+                            if (nodeName == mainw.gls("Diskettenlaufwerkcontroller"))
                             {
                                 expand_inner = mainw.Diskettenlaufwerkcontroller_Expand;
                                 MyIndex = -25;
                                 mystatus = "Diskettenlaufwerkcontroller.png";
                             }
 
-                            if (nn == mainw.gls("Diskettenlaufwerke"))
+                            if (nodeName == mainw.gls("Diskettenlaufwerke"))
                             {
                                 expand_inner = mainw.Diskettenlaufwerke_Expand;
                                 MyIndex = -26;
                                 mystatus = "FloppyDisk.png";
                             }
 
-                            if (nn == mainw.gls("Tastaturen"))
+                            if (nodeName == mainw.gls("Tastaturen"))
                             {
                                 expand_inner = mainw.Tastaturen_Expand;
                                 MyIndex = -27;
                                 mystatus = "Keyboard.png";
                             }
 
-                            if (nn == mainw.gls("Druckwarteschlangen"))
+                            if (nodeName == mainw.gls("Druckwarteschlangen"))
                             {
                                 expand_inner = mainw.Druckwarteschlangen_Expand;
                                 MyIndex = -28;
                                 mystatus = "Druckwarteschlangen.png";
                             }
 
-                            if (nn == mainw.gls("Drucker"))
+                            if (nodeName == mainw.gls("Drucker"))
                             {
                                 expand_inner = mainw.Drucker_Expand;
                                 MyIndex = -29;
                                 mystatus = "Druckwarteschlangen.png";
                             }
 
-                            if (nn == mainw.gls("Softwaregeräte"))
+                            if (nodeName == mainw.gls("Softwaregeräte"))
                             {
                                 expand_inner = mainw.Softwaregeraete_Expand;
                                 MyIndex = -30;
                                 mystatus = "SoftwareDevices.png";
                             }
 
-                            if (nn == mainw.gls("Speichercontroller"))
+                            if (nodeName == mainw.gls("Speichercontroller"))
                             {
                                 expand_inner = mainw.Speichercontroller_Expand;
                                 MyIndex = -31;
                                 mystatus = "Speichercontroller.png";
                             }
 
-                            if (nn == mainw.gls("WSD Druckprovider"))
+                            if (nodeName == mainw.gls("WSD Druckprovider"))
                             {
                                 expand_inner = mainw.WSDDruckprovider_Expand;
                                 MyIndex = -32;
                                 mystatus = "DefaultComputerIcon.png";
                             }
 
-                            if (nn == mainw.gls("Audioeingänge und -ausgänge"))
+                            if (nodeName == mainw.gls("Audioeingänge und -ausgänge"))
                             {
                                 expand_inner = mainw.AudioEinAusgaenge_Expand;
                                 MyIndex = -33;
                                 mystatus = "Audio.png";
                             }
 
-                            if (nn == mainw.gls("Speichervolumes "))
+                            if (nodeName == mainw.gls("Speichervolumes "))
                             {
                                 expand_inner = mainw.Speichervolumes_Expand;
                                 MyIndex = -34;
                                 mystatus = "DiskDrives.png";
                             }
 
-                            if (nn == mainw.gls("Smartcard-Leser"))
+                            if (nodeName == mainw.gls("Smartcard-Leser"))
                             {
                                 expand_inner = mainw.Smartcardreaders_Expand;
                                 MyIndex = -35;
                                 mystatus = "Smartcard-Leser.png";
                             }
 
-                            if (nn == mainw.gls("Nicht-PnP-Treiber"))
+                            if (nodeName == mainw.gls("Nicht-PnP-Treiber"))
                             {
                                 expand_inner = mainw.NichtPnPTreiber_Expand;
                                 MyIndex = -36;
                                 mystatus = "Nicht-PNP-Treiber.png";
                             }
 
-                            if (nn == mainw.gls("Smartcardfilter"))
+                            if (nodeName == mainw.gls("Smartcardfilter"))
                             {
                                 expand_inner = mainw.Smartcardfilter_Expand;
                                 MyIndex = -37;
                                 mystatus = "Smartcard-Leser.png";
                             }
 
-                            if (nn == mainw.gls("Firmware"))
+                            if (nodeName == mainw.gls("Firmware"))
                             {
                                 expand_inner = mainw.Firmware_Expand;
                                 MyIndex = -38;
                                 mystatus = "Firmware.png";
                             }
 
-                            if (nn == mainw.gls("SD-Hostadapter"))
+                            if (nodeName == mainw.gls("SD-Hostadapter"))
                             {
                                 expand_inner = mainw.SDHostadapter_Expand;
                                 MyIndex = -39;
                                 mystatus = "SD-Hostadapter.png";
                             }
 
-                            if (nn == mainw.gls("Intel(R) Dynamic Platform and Thermal Framework Manager"))
+                            if (nodeName == mainw.gls("Intel(R) Dynamic Platform and Thermal Framework Manager"))
                             {
                                 expand_inner = mainw.IntelDynamicPlatform_Expand;
                                 MyIndex = -41;
                                 mystatus = "Systemgeraete.png";
                             }
 
-                            if (nn == mainw.gls("Kameras"))
+                            if (nodeName == mainw.gls("Kameras"))
                             {
                                 expand_inner = mainw.Kameras_Expand;
                                 MyIndex = -41;
                                 mystatus = "Kameras.png";
                             }
 
-                            if (nn == mainw.gls("DAQCard"))
+                            if (nodeName == mainw.gls("DAQCard"))
                             {
                                 expand_inner = mainw.DAQCard_Expand;
                                 MyIndex = -42;
                                 mystatus = "Systemgeraete.png";
                             }
 
-                            if (nn == mainw.gls("USB-Geräte"))
+                            if (nodeName == mainw.gls("USB-Geräte"))
                             {
                                 expand_inner = mainw.USBGeraete_Expand;
                                 MyIndex = -43;
                                 mystatus = "USB-Controller.png";
                             }
 
-                            if (nn == mainw.gls("USB-Connector-Manager"))
+                            if (nodeName == mainw.gls("USB-Connector-Manager"))
                             {
                                 expand_inner = mainw.USBConnectorManager_Expand;
                                 MyIndex = -44;
                                 mystatus = "USB-Controller.png";
                             }
 
-                            if (nn == mainw.gls("Softwarekomponenten"))
+                            if (nodeName == mainw.gls("Softwarekomponenten"))
                             {
                                 expand_inner = mainw.Softwarekomponenten_Expand;
                                 MyIndex = -45;
                                 mystatus = "SoftwareComponents.png";
                             }
 
-                            if (nn == mainw.gls("Systemmanagement-Geräte"))
+                            if (nodeName == mainw.gls("Systemmanagement-Geräte"))
                             {
                                 expand_inner = mainw.SystemmanagementGeraete_Expand;
                                 MyIndex = -46;
                                 mystatus = "Systemgeraete.png";
                             }
 
-                            if (nn == mainw.gls(""))
+                            if (nodeName == mainw.gls(""))
                             {
                                 expand_inner = mainw.Tastaturen_Expand;
                                 MyIndex = -47;
                                 mystatus = "DefaultComputerIcon.png";
                             }
 
-                            if (nn == mainw.gls(""))
+                            if (nodeName == mainw.gls(""))
                             {
                                 expand_inner = mainw.Tastaturen_Expand;
                                 MyIndex = -48;
                                 mystatus = "DefaultComputerIcon.png";
                             }
 
-                            if (nn == mainw.gls(""))
+                            if (nodeName == mainw.gls(""))
                             {
                                 expand_inner = mainw.Tastaturen_Expand;
                                 MyIndex = -49;
                                 mystatus = "DefaultComputerIcon.png";
                             }
 
-                            if (nn == mainw.gls(""))
+                            if (nodeName == mainw.gls(""))
                             {
                                 expand_inner = mainw.Tastaturen_Expand;
                                 MyIndex = -50;
@@ -1066,15 +1066,15 @@ namespace DeviceTool
 
                             foreach (var merki in ExpandedMerker)
                             {
-                                if (merki == nn)
+                                if (merki == nodeName)
                                 {
                                     expand_inner = true;
                                 }
                             }
 
-                            if (nn.Trim() == "")
+                            if (nodeName.Trim() == "")
                             {
-                                nn = "Unbekanntes Gerät";
+                                nodeName = "Unbekanntes Gerät";
                             }
 
                             var myload = nodeLine;
@@ -1121,63 +1121,63 @@ namespace DeviceTool
 
                             node = new Node(parent)
                             {
-                                Name = nn,
+                                Name = nodeName,
                                 IsExpanded = expand_inner,
                                 MeinIndex = MyIndex,
                                 IconUri = mystatus,
-                                MeinStatus = nnn[nnn.Length - 2]
+                                MeinStatus = nodeParts[nodeParts.Length - 2]
                             };
 
                             if (expand_inner)
                             {
-                                ExpandedMerker.Add(nn);
+                                ExpandedMerker.Add(nodeName);
                             }
 
-                            if (nn == mainw.gls("USB-Controller") ||
-                                nn == mainw.gls("Netzwerkadapter") || nn == mainw.gls("Tragbare Geräte") ||
-                                nn == mainw.gls("Laufwerke") || nn == mainw.gls("DVD/CD-ROM-Laufwerke") ||
-                                nn == mainw.gls("Akkus") || nn == mainw.gls("Andere Geräte") ||
-                                nn == mainw.gls("Anschlüsse (COM & LPT)") ||
-                                nn == mainw.gls("Audio-, Video- und Gamecontroller") ||
-                                nn == mainw.gls("Biometrische Geräte") ||
-                                nn == mainw.gls("Bluetooth ") || nn == mainw.gls("Computer") ||
-                                nn == mainw.gls("Eingabegeräte") || nn == mainw.gls("Grafikkarten") ||
-                                nn == mainw.gls("IDE ATA/ATAPI-Controller") ||
-                                nn == mainw.gls("IEEE 1394 Bus-Hostcontroller") ||
-                                nn == mainw.gls("Mäuse und andere Zeigegeräte") ||
-                                nn == mainw.gls("Monitore") ||
-                                nn == mainw.gls("Prozessoren") ||
-                                nn == mainw.gls("Sensoren") ||
-                                nn == mainw.gls("Sicherheitsgeräte") ||
-                                nn == mainw.gls("Speichertechnologietreiber") ||
-                                nn == mainw.gls("Systemgeräte") ||
-                                nn == mainw.gls("Bildverarbeitungsgeräte") ||
-                                nn == mainw.gls("Diskettenlaufwerkcontroller") ||
-                                nn == mainw.gls("Diskettenlaufwerke") ||
-                                nn == mainw.gls("Tastaturen") ||
-                                nn == mainw.gls("Druckwarteschlangen") || nn == mainw.gls("Drucker") ||
-                                nn == mainw.gls("Softwaregeräte") ||
-                                nn == mainw.gls("Speichercontroller") ||
-                                nn == mainw.gls("WSD Druckprovider") ||
-                                nn == mainw.gls("Audioeingänge und -ausgänge") ||
-                                nn == mainw.gls("Speichervolumes ") ||
-                                nn == mainw.gls("Smartcard-Leser") || nn == mainw.gls("Nicht-PnP-Treiber") ||
-                                nn == mainw.gls("Smartcardfilter") ||
-                                nn == mainw.gls("Firmware") || nn == mainw.gls("SD-Hostadapter") ||
-                                nn == mainw.gls("Intel(R) Dynamic Platform and Thermal Framework Manager") ||
-                                nn == mainw.gls("Kameras") ||
-                                nn == mainw.gls("DAQCard") ||
-                                nn == mainw.gls("USB-Geräte") ||
-                                nn == mainw.gls("USB-Connector-Manager") ||
-                                nn == mainw.gls("Softwarekomponenten") ||
-                                nn == mainw.gls("Systemmanagement-Geräte") ||
-                                nn == mainw.gls("") ||
-                                nn == mainw.gls("") || nn == mainw.gls("") ||
-                                nn == mainw.hostname)
+                            if (nodeName == mainw.gls("USB-Controller") ||
+                                nodeName == mainw.gls("Netzwerkadapter") || nodeName == mainw.gls("Tragbare Geräte") ||
+                                nodeName == mainw.gls("Laufwerke") || nodeName == mainw.gls("DVD/CD-ROM-Laufwerke") ||
+                                nodeName == mainw.gls("Akkus") || nodeName == mainw.gls("Andere Geräte") ||
+                                nodeName == mainw.gls("Anschlüsse (COM & LPT)") ||
+                                nodeName == mainw.gls("Audio-, Video- und Gamecontroller") ||
+                                nodeName == mainw.gls("Biometrische Geräte") ||
+                                nodeName == mainw.gls("Bluetooth ") || nodeName == mainw.gls("Computer") ||
+                                nodeName == mainw.gls("Eingabegeräte") || nodeName == mainw.gls("Grafikkarten") ||
+                                nodeName == mainw.gls("IDE ATA/ATAPI-Controller") ||
+                                nodeName == mainw.gls("IEEE 1394 Bus-Hostcontroller") ||
+                                nodeName == mainw.gls("Mäuse und andere Zeigegeräte") ||
+                                nodeName == mainw.gls("Monitore") ||
+                                nodeName == mainw.gls("Prozessoren") ||
+                                nodeName == mainw.gls("Sensoren") ||
+                                nodeName == mainw.gls("Sicherheitsgeräte") ||
+                                nodeName == mainw.gls("Speichertechnologietreiber") ||
+                                nodeName == mainw.gls("Systemgeräte") ||
+                                nodeName == mainw.gls("Bildverarbeitungsgeräte") ||
+                                nodeName == mainw.gls("Diskettenlaufwerkcontroller") ||
+                                nodeName == mainw.gls("Diskettenlaufwerke") ||
+                                nodeName == mainw.gls("Tastaturen") ||
+                                nodeName == mainw.gls("Druckwarteschlangen") || nodeName == mainw.gls("Drucker") ||
+                                nodeName == mainw.gls("Softwaregeräte") ||
+                                nodeName == mainw.gls("Speichercontroller") ||
+                                nodeName == mainw.gls("WSD Druckprovider") ||
+                                nodeName == mainw.gls("Audioeingänge und -ausgänge") ||
+                                nodeName == mainw.gls("Speichervolumes ") ||
+                                nodeName == mainw.gls("Smartcard-Leser") || nodeName == mainw.gls("Nicht-PnP-Treiber") ||
+                                nodeName == mainw.gls("Smartcardfilter") ||
+                                nodeName == mainw.gls("Firmware") || nodeName == mainw.gls("SD-Hostadapter") ||
+                                nodeName == mainw.gls("Intel(R) Dynamic Platform and Thermal Framework Manager") ||
+                                nodeName == mainw.gls("Kameras") ||
+                                nodeName == mainw.gls("DAQCard") ||
+                                nodeName == mainw.gls("USB-Geräte") ||
+                                nodeName == mainw.gls("USB-Connector-Manager") ||
+                                nodeName == mainw.gls("Softwarekomponenten") ||
+                                nodeName == mainw.gls("Systemmanagement-Geräte") ||
+                                nodeName == mainw.gls("") ||
+                                nodeName == mainw.gls("") || nodeName == mainw.gls("") ||
+                                nodeName == mainw.hostname)
                             {
                                 nodeCache.Add(key, node);
 
-                                if (nn.ToLower() != mainw.hostname.ToLower() && MyIndex < 0)
+                                if (nodeName.ToLower() != mainw.hostname.ToLower() && MyIndex < 0)
                                 {
                                     mainw.gl_DevicesClassesCounter++;
                                 }
@@ -1194,7 +1194,7 @@ namespace DeviceTool
                         }
 
                         parent = node;
-                        z++;
+                        depth++;
                     }
                 }
             }

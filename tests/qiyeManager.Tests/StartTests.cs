@@ -134,7 +134,7 @@ namespace qiyeManager.Tests
         {
             app.Ui(() => ((ComboBox)app.Field("comboBoxIP")).SelectedItem = "127.0.0.1");
             Assert.Equal("127.0.0.1", app.Text("label_IP"));
-            Assert.Equal(new IPEndPoint(IPAddress.Parse("127.0.0.1"), 7030), app.Ui(() => app.Field("endpoint")));
+            Assert.Equal(new IPEndPoint(IPAddress.Parse("127.0.0.1"), FormMain.SERVER_RECV_PORT), app.Ui(() => app.Field("endpoint")));
 
             app.Press("label_IP_DoubleClick");
             Assert.Equal("true", app.IniValue("G_NET", "bGlobalBroadcastEnable"));

@@ -417,14 +417,16 @@ namespace qiyeManager
             {
                 try
                 {
-                    int retLen = socket.Receive(head, 4, SocketFlags.None);
+                    BinaryReader reader = new BinaryReader(new NetworkStream(socket));
+                    head = reader.ReadBytes(4);
+                    int retLen = head.Length;
                     if(retLen < 0)
                     {
                         break;
                     }
                     int len = BitConverter.ToInt32(head, 0);
-                    byte[] recv = new byte[len - 4];
-                    retLen = socket.Receive(recv, len - 4, SocketFlags.None);
+                    byte[] recv = reader.ReadBytes(len - 4);
+                    retLen = recv.Length;
                     if (retLen < 0)
                     {
                         break;
@@ -454,6 +456,7 @@ namespace qiyeManager
             Console.WriteLine("thread quit");
         }
 
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private bool getAllStreamFromFile(string path)
         {
             if (path == lastPath)
@@ -517,6 +520,7 @@ namespace qiyeManager
             Socket socket = upTPack.client;
             if (!getAllStreamFromFile(upTPack.filepath))
             {
+                socket.Close();
                 return;
             }
             byte[] bArrySend = new byte[SEND_LEN];
@@ -570,6 +574,7 @@ namespace qiyeManager
             {
                 Console.WriteLine("空间名：" + e.Source + "；\n方法名：" + e.TargetSite + "\n故障点：" + e.StackTrace.Substring(e.StackTrace.LastIndexOf("\\") + 1, e.StackTrace.Length - e.StackTrace.LastIndexOf("\\") - 1) + "\n错误提示：" + e.Message);
                 SendMessage(hWnd, MESSAGE_SHOW_ERROR_MSG, (IntPtr)(-1), Marshal.StringToHGlobalAnsi(upTPack.serial));
+                socket.Close();
             }
         }
 

@@ -324,20 +324,21 @@ namespace qiyeManager
                 endpoint = new IPEndPoint(IPAddress.Parse(GetLocalBroadcastIp(FormMain.sGlobelLocalIP)), SERVER_RECV_PORT);
                 try
                 {
-                    Byte[] recv = m_udp_client.Receive(ref endpoint);
+                    IPEndPoint remote = endpoint;
+                    Byte[] recv = m_udp_client.Receive(ref remote);
                     String value = Encoding.Default.GetString(recv);
 
                     mutex.WaitOne();
-                    if (!mapRecvArray.ContainsKey(endpoint.Address.ToString()))
+                    if (!mapRecvArray.ContainsKey(remote.Address.ToString()))
                     {
-                        mapRecvArray[endpoint.Address.ToString()] = new List<string>();
+                        mapRecvArray[remote.Address.ToString()] = new List<string>();
                     }
-                    mapRecvArray[endpoint.Address.ToString()].Add(value);
-                    mapIPPoint[endpoint.Address.ToString()] = endpoint;
-                    Console.WriteLine("\r\n===>" + endpoint.Address.ToString() + ":" + value);
+                    mapRecvArray[remote.Address.ToString()].Add(value);
+                    mapIPPoint[remote.Address.ToString()] = remote;
+                    Console.WriteLine("\r\n===>" + remote.Address.ToString() + ":" + value);
                     if (hWnd > 0)
                     {
-                        SendMessage(hWnd, MESSAGE_RCV, Marshal.StringToHGlobalAnsi(value), Marshal.StringToHGlobalAnsi(endpoint.Address.ToString()));
+                        SendMessage(hWnd, MESSAGE_RCV, Marshal.StringToHGlobalAnsi(value), Marshal.StringToHGlobalAnsi(remote.Address.ToString()));
                     }
                     mutex.ReleaseMutex();
                 }
@@ -585,6 +586,8 @@ namespace qiyeManager
             {
                 string ip = Marshal.PtrToStringAnsi(msg.LParam);
                 string value = Marshal.PtrToStringAnsi(msg.WParam);
+                Marshal.FreeHGlobal(msg.LParam);
+                Marshal.FreeHGlobal(msg.WParam);
 
                 if (textBoxLog.TextLength > 4096)
                 {
@@ -599,6 +602,7 @@ namespace qiyeManager
             }else if(msg.Msg == MESSAGE_LOG)
             {
                 string result = Marshal.PtrToStringAnsi(msg.WParam);
+                Marshal.FreeHGlobal(msg.WParam);
                 Log(result);
             }else if(msg.Msg == MESSAGE_SENSOR_CHECK)
             {
@@ -621,6 +625,7 @@ namespace qiyeManager
             }else if(msg.Msg == MESSAGE_UPGRADE_MSG)
             {
                 string value = Marshal.PtrToStringAnsi(msg.WParam);
+                Marshal.FreeHGlobal(msg.WParam);
                 Dictionary<String, Object> root = m_serializer.Deserialize<Dictionary<String, Object>>(value);
                 string serialid = root["serial"].ToString();
                 int error = (System.Int32)root["err"];
@@ -664,6 +669,7 @@ namespace qiyeManager
                 IntPtr retValue = msg.WParam;
                 int sendPercent = retValue.ToInt32();
                 string data = Marshal.PtrToStringAnsi(msg.LParam);
+                Marshal.FreeHGlobal(msg.LParam);
                 foreach (ListViewItem item in deviceListview.Items)
                 {
                     if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == data)
@@ -688,6 +694,7 @@ namespace qiyeManager
                 IntPtr retValue = msg.WParam;
                 int errorCode = retValue.ToInt32();
                 string data = Marshal.PtrToStringAnsi(msg.LParam);
+                Marshal.FreeHGlobal(msg.LParam);
                 foreach (ListViewItem item in deviceListview.Items)
                 {
                     if (item.SubItems[deviceListview.Columns.IndexOf(columnDeviceID)].Text == data)

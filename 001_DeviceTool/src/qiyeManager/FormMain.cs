@@ -282,13 +282,15 @@ namespace qiyeManager
                 File.Delete(path);
             }
 
+            FileStream fs = null;
+            System.Net.WebResponse ress = null;
             try
             {
-                FileStream fs = new FileStream(tempFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                fs = new FileStream(tempFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 //网络请求
                 System.Net.WebRequest webres = System.Net.WebRequest.Create(url) as HttpWebRequest;
                 //获取相应
-                System.Net.WebResponse ress = webres.GetResponse() as HttpWebResponse;
+                ress = webres.GetResponse() as HttpWebResponse;
                 //获取网络流
                 Stream responseStream = ress.GetResponseStream();
                 byte[] bArr = new byte[1024];
@@ -309,6 +311,11 @@ namespace qiyeManager
             {
                 Console.WriteLine(e.ToString());
                 return false;
+            }
+            finally
+            {
+                if (fs != null) fs.Close();
+                if (ress != null) ress.Close();
             }
 
         }

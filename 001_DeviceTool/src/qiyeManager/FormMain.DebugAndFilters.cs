@@ -338,10 +338,12 @@ namespace qiyeManager
         {
             try
             {
-                FileStream file = new FileStream(fileName, FileMode.Open);
-                MD5 md5 = new MD5CryptoServiceProvider();
-                byte[] retVal = md5.ComputeHash(file);
-                file.Close();
+                byte[] retVal;
+                using (FileStream file = new FileStream(fileName, FileMode.Open))
+                {
+                    MD5 md5 = new MD5CryptoServiceProvider();
+                    retVal = md5.ComputeHash(file);
+                }
 
                 StringBuilder sb = new StringBuilder();
                 for (int i = 0; i < retVal.Length; i++)
@@ -374,13 +376,23 @@ namespace qiyeManager
                 }
 
                 labelMD5.Text = "MD5计算中,请稍候...";
+                string filePath = textFilePath.Text;
                 System.Threading.Thread.Sleep(10);
                 System.Threading.Tasks.Task task_upgrade = new System.Threading.Tasks.Task(() =>
                 {
                     System.Threading.Thread.Sleep(10);
+                    string md5Text;
+                    try
+                    {
+                        md5Text = GetMD5HashFromFile(filePath);
+                    }
+                    catch (Exception ex)
+                    {
+                        md5Text = ex.Message;
+                    }
                     MethodInvoker mi = new MethodInvoker(() =>
                     {
-                        labelMD5.Text = GetMD5HashFromFile(textFilePath.Text);
+                        labelMD5.Text = md5Text;
                     });
 
                     this.BeginInvoke(mi);

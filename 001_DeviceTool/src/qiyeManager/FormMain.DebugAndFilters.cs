@@ -319,7 +319,7 @@ namespace qiyeManager
                     if (ipa.AddressFamily == AddressFamily.InterNetwork)
                     {
                         string sLocalIpv4 = ipa.MapToIPv4().ToString();
-                        if (!(!string.IsNullOrWhiteSpace(sLocalIpv4) && sIgnoreLocalIpList.Contains(sLocalIpv4)))
+                        if (!(!string.IsNullOrWhiteSpace(sLocalIpv4) && Array.IndexOf(sIgnoreLocalIpList.Split(new char[] { '\r', '\n', ';', ' ' }), sLocalIpv4) >= 0))
                         {
                             comboBoxIP.Items.Add(ipa.MapToIPv4().ToString());
                         }

@@ -357,7 +357,7 @@ namespace qiyeManager
             deviceListview.SmallImageList = imglist;
             sIgnoreLocalIpList = textBoxIgnoreLocalIpList.Text;
 
-            if (string.IsNullOrWhiteSpace(comboBoxIP.Text))
+            if (!string.IsNullOrWhiteSpace(comboBoxIP.Text))
             {
                 label_IP.Text = comboBoxIP.Text;
                 sGlobelLocalIP = label_IP.Text;
@@ -671,7 +671,7 @@ namespace qiyeManager
             {
                 foreach (ListViewItem i in deviceListview.Items)
                 {
-                    if (!string.IsNullOrWhiteSpace(i.SubItems[deviceListview.Columns.IndexOf(columnIP)].Text) && sIgnoreDeviceIpList.ToLower().Contains(i.SubItems[deviceListview.Columns.IndexOf(columnIP)].Text.ToLower()))
+                    if (!string.IsNullOrWhiteSpace(i.SubItems[deviceListview.Columns.IndexOf(columnIP)].Text) && sIgnoreDeviceIpList.ToLower().Contains(i.SubItems[deviceListview.Columns.IndexOf(columnIP)].Text.ToLower() + ";"))
                     {
                         i.Checked = false;
                     }

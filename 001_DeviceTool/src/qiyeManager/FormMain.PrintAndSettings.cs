@@ -832,7 +832,7 @@ namespace qiyeManager
                     if (ipAddress.AddressFamily == AddressFamily.InterNetwork)
                     {
                         string strGetIP = ipAddress.MapToIPv4().ToString();
-                        if (!(string.IsNullOrWhiteSpace(strGetIP) || sIgnoreLocalIpList.Contains(strGetIP)))
+                        if (!(string.IsNullOrWhiteSpace(strGetIP) || Array.IndexOf(sIgnoreLocalIpList.Split(new char[] { '\r', '\n', ';', ' ' }), strGetIP) >= 0))
                         {
                             sGlobelLocalIP = ipAddress.MapToIPv4().ToString();
                             return ipAddress.MapToIPv4().ToString();

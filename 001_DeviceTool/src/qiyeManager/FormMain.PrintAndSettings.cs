@@ -414,6 +414,7 @@ namespace qiyeManager
                         if (nNum != 0)
                         {
                             MessageBox.Show("写入二维码失败,错误码:" + nNum.ToString());
+                            PrintLab.ClosePort();
                             return;
                         }
                     }
@@ -448,6 +449,7 @@ namespace qiyeManager
                         if (nStatus != 0)
                         {
                             MessageBox.Show("写入字符串失败,错误码:" + nStatus.ToString());
+                            PrintLab.ClosePort();
                             return;
                         }
 

@@ -463,8 +463,7 @@ namespace qiyeManager
 
         private void bnLightSet_Click(object sender, EventArgs e)
         {
-            int nLight = Convert.ToInt32(textLight.Text);
-            if (nLight > 100 || nLight < 0)
+            if (!int.TryParse(textLight.Text, out int nLight) || nLight > 100 || nLight < 0)
             {
                 MessageBox.Show("输入范围 0-100");
                 return;
@@ -485,8 +484,7 @@ namespace qiyeManager
 
         private void bnLightLedW_Click(object sender, EventArgs e)
         {
-            int nLight = Convert.ToInt32(textLedW.Text);
-            if (nLight > 100 || nLight < 0)
+            if (!int.TryParse(textLedW.Text, out int nLight) || nLight > 100 || nLight < 0)
             {
                 MessageBox.Show("输入范围 0-100");
                 return;
@@ -507,8 +505,7 @@ namespace qiyeManager
         private void bnSetVolume_Click(object sender, EventArgs e)
         {
 
-            int nVolume = Convert.ToInt32(textVolume.Text);
-            if (nVolume > 100 || nVolume < 0)
+            if (!int.TryParse(textVolume.Text, out int nVolume) || nVolume > 100 || nVolume < 0)
             {
                 MessageBox.Show("输入范围 0-100");
                 return;

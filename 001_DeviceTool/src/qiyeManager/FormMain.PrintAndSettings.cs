@@ -583,35 +583,40 @@ namespace qiyeManager
 
             IPAddress address = IPAddress.Parse(strIPAddress);
             TcpClient client = new TcpClient();
-            client.Connect(address, 12100);
-            Console.WriteLine("服务器已经连接...请输入对话内容...");
-            NetworkStream ns = client.GetStream();
-
-            StreamReader sr = new StreamReader(ns);
-            StreamWriter sw = new StreamWriter(ns);
-
-            // send  
-            sw.WriteLine(jsonCmd);
-            sw.Flush();
-
-            // recive  
-            string recive = "";
-            while (sr.Peek() != -1)
+            try
             {
-                recive += sr.ReadLine();
-            }
+                client.Connect(address, 12100);
+                Console.WriteLine("服务器已经连接...请输入对话内容...");
+                NetworkStream ns = client.GetStream();
 
-            Dictionary<string, object> mapResult = m_serializer.Deserialize<Dictionary<string, object>>(recive);
-            if((Int32)mapResult["code"] != 20000)
-            {
-                System.Windows.Forms.MessageBox.Show("设置失败");
+                StreamReader sr = new StreamReader(ns);
+                StreamWriter sw = new StreamWriter(ns);
+
+                // send  
+                sw.WriteLine(jsonCmd);
+                sw.Flush();
+
+                // recive  
+                string recive = "";
+                while (sr.Peek() != -1)
+                {
+                    recive += sr.ReadLine();
+                }
+
+                Dictionary<string, object> mapResult = m_serializer.Deserialize<Dictionary<string, object>>(recive);
+                if((Int32)mapResult["code"] != 20000)
+                {
+                    System.Windows.Forms.MessageBox.Show("设置失败");
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("设置成功");
+                }
             }
-            else
+            finally
             {
-                System.Windows.Forms.MessageBox.Show("设置成功");
+                client.Close();
             }
-          
-            client.Close();
         }
 
         private void bnGetQiyeDeviceInfo_Click(object sender, EventArgs e)
@@ -644,35 +649,40 @@ namespace qiyeManager
 
             IPAddress address = IPAddress.Parse(strIPAddress);
             TcpClient client = new TcpClient();
-            client.Connect(address, 12100);
-            Console.WriteLine("服务器已经连接...请输入对话内容...");
-            NetworkStream ns = client.GetStream();
-
-            StreamReader sr = new StreamReader(ns);
-            StreamWriter sw = new StreamWriter(ns);
-
-            // send  
-            sw.WriteLine(jsonCmd);
-            sw.Flush();
-
-            // recive  
-            string recive = "";
-            while (sr.Peek() != -1)
+            try
             {
-                recive += sr.ReadLine();
-            }
+                client.Connect(address, 12100);
+                Console.WriteLine("服务器已经连接...请输入对话内容...");
+                NetworkStream ns = client.GetStream();
 
-            Dictionary<string, object> mapResult = m_serializer.Deserialize<Dictionary<string, object>>(recive);
-            if ((Int32)mapResult["code"] != 20000)
-            {
-                System.Windows.Forms.MessageBox.Show("设置失败");
-            }
-            else
-            {
-                System.Windows.Forms.MessageBox.Show("设置成功");
-            }
+                StreamReader sr = new StreamReader(ns);
+                StreamWriter sw = new StreamWriter(ns);
 
-            client.Close();
+                // send  
+                sw.WriteLine(jsonCmd);
+                sw.Flush();
+
+                // recive  
+                string recive = "";
+                while (sr.Peek() != -1)
+                {
+                    recive += sr.ReadLine();
+                }
+
+                Dictionary<string, object> mapResult = m_serializer.Deserialize<Dictionary<string, object>>(recive);
+                if ((Int32)mapResult["code"] != 20000)
+                {
+                    System.Windows.Forms.MessageBox.Show("设置失败");
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show("设置成功");
+                }
+            }
+            finally
+            {
+                client.Close();
+            }
         }
 
         private void bnGetDeviceLog_Click(object sender, EventArgs e)

@@ -389,7 +389,8 @@ namespace qiyeManager
             {
                 e.Graphics.FillRectangle(System.Drawing.Brushes.GhostWhite, e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
             }
-            e.Graphics.DrawString(((TabControl)sender).TabPages[e.Index].Text, SystemInformation.MenuFont, new SolidBrush(Color.Black), e.Bounds, drawFormat);
+            e.Graphics.DrawString(((TabControl)sender).TabPages[e.Index].Text, SystemInformation.MenuFont, System.Drawing.Brushes.Black, e.Bounds, drawFormat);
+            drawFormat.Dispose();
         }
 
         private void tabMain_MouseDoubleClick(object sender, MouseEventArgs e)

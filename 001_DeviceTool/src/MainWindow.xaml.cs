@@ -909,6 +909,7 @@ namespace DeviceTool
                 Thread5SecTimer = new Thread(() => WMI_Query("devices" + MyInstance + "-new-" + hostname + ".dat"));
                 if (Thread5SecTimer.ThreadState != System.Threading.ThreadState.Running)
                 {
+                    gl_RPCRequestIsRunning = true;
                     Thread5SecTimer.Start();
                 }
             }
@@ -982,6 +983,7 @@ namespace DeviceTool
                 Thread n = new Thread(() => WMI_Query("devices" + MyInstance + "-new-" + hostname + ".dat"));
                 if (n.ThreadState != System.Threading.ThreadState.Running)
                 {
+                    gl_RPCRequestIsRunning = true;
                     n.Start();
                 }
 
@@ -1009,6 +1011,7 @@ namespace DeviceTool
                 ThreadQueryByUser = new Thread(() => WMI_Query("devices" + MyInstance + "-new-" + hostname + ".dat"));
                 if (ThreadQueryByUser.ThreadState != System.Threading.ThreadState.Running)
                 {
+                    gl_RPCRequestIsRunning = true;
                     ThreadQueryByUser.Start();
                 }
 
@@ -1063,6 +1066,8 @@ namespace DeviceTool
 
             string line = "";
             DateTime dateTime1 = System.DateTime.Now;
+            StreamWriter textfile = null;
+            StreamWriter headerfile1 = null;
 
             try
             {
@@ -1084,8 +1089,8 @@ namespace DeviceTool
                 ManagementObjectCollection queryCollection = searcher.Get();
 
 
-                StreamWriter textfile = new StreamWriter(localappdata + "\\" + "devices" + MyInstance + "-" + hostname + ".txt", false, Encoding.Default);
-                StreamWriter headerfile1 = new StreamWriter(localappdata + "\\" + devices_file, false, Encoding.Default);
+                textfile = new StreamWriter(localappdata + "\\" + "devices" + MyInstance + "-" + hostname + ".txt", false, Encoding.Default);
+                headerfile1 = new StreamWriter(localappdata + "\\" + devices_file, false, Encoding.Default);
 
                 this.Dispatcher.Invoke((System.Action)(() =>
                 {
@@ -1560,6 +1565,8 @@ namespace DeviceTool
             }
             catch (Exception exxx)
             {
+                if (textfile != null) textfile.Close();
+                if (headerfile1 != null) headerfile1.Close();
                 gl_RPCRequestIsRunning = false;
 
                 this.Dispatcher.Invoke((System.Action)(() =>

@@ -2988,10 +2988,10 @@ namespace DeviceTool
 
                 file.Close();
 
-                Left = (double)Int32.Parse(zLeft);
-                Top = (double)Int32.Parse(zTop);
-                this.Height = (double)Int32.Parse(zHeight);
-                this.Width = (double)Int32.Parse(zWidth);
+                Left = double.Parse(zLeft);
+                Top = double.Parse(zTop);
+                this.Height = double.Parse(zHeight);
+                this.Width = double.Parse(zWidth);
 
                 if (zState.ToLower() == "normal")
                 {
@@ -3005,14 +3005,14 @@ namespace DeviceTool
 
                 if (zColumnDefinitionLeft.EndsWith("*"))
                 {
-                    zColumnDefinitionLeft_int = Int32.Parse(zColumnDefinitionLeft.Substring(0, zColumnDefinitionLeft.Length - 1));
+                    zColumnDefinitionLeft_int = (int)double.Parse(zColumnDefinitionLeft.Substring(0, zColumnDefinitionLeft.Length - 1), System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 ColumnDefinitionLinks.Width = new GridLength(zColumnDefinitionLeft_int, GridUnitType.Star);
 
                 if (zColumnDefinitionRight.EndsWith("*"))
                 {
-                    zColumnDefinitionRight_int = Int32.Parse(zColumnDefinitionRight.Substring(0, zColumnDefinitionRight.Length - 1));
+                    zColumnDefinitionRight_int = (int)double.Parse(zColumnDefinitionRight.Substring(0, zColumnDefinitionRight.Length - 1), System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 ColumnDefinitionRechts.Width = new GridLength(zColumnDefinitionRight_int, GridUnitType.Star);

@@ -2659,7 +2659,7 @@ namespace DeviceTool
                     {
                         string line = sr.ReadLine();
                         if (!string.IsNullOrEmpty(line))
-                            UnsortedList.Add(line.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries));
+                            UnsortedList.Add(line.Split(new string[] { "||" }, StringSplitOptions.None));
                     }
 
                     sr.Close();

@@ -4726,7 +4726,7 @@ namespace DeviceTool
                 while (file.Peek() != -1)
                 {
                     templine = file.ReadLine();
-                    if (templine.ToLower().StartsWith(MyDeviceID.ToLower()))
+                    if (templine.ToLower().StartsWith(MyDeviceID.ToLower() + "||"))
                     {
                         int vid = templine.IndexOf("||");
                         if (vid > -1)

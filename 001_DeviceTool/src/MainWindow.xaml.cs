@@ -4814,7 +4814,7 @@ namespace DeviceTool
                                     myBuildNumber = "(1909)";
                                     break;
 
-                                case "18305":
+                                case "18362":
                                     myBuildNumber = "(1903)";
                                     break;
 

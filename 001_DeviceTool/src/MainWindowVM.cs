@@ -990,7 +990,7 @@ namespace DeviceTool
                             if (nodeName == mainw.gls("Intel(R) Dynamic Platform and Thermal Framework Manager"))
                             {
                                 expand_inner = mainw.IntelDynamicPlatform_Expand;
-                                MyIndex = -41;
+                                MyIndex = -40;
                                 mystatus = "Systemgeraete.png";
                             }
 
@@ -1090,7 +1090,7 @@ namespace DeviceTool
                                 }
                             }
 
-                            if (mainw.gl_FilterWord != "")
+                            if (mainw.gl_FilterWord != "" && mainw.gl_FilterWord.ToLower() != "filter...")
                             {
                                 var bc = new System.Windows.Media.BrushConverter();
                                 mainw.TextBoxFilter.Background = (System.Windows.Media.Brush)bc.ConvertFrom("#FFB2EBFC");

@@ -221,7 +221,7 @@ namespace MaschinenStoppSetup
                     iconLocation = iconLocation.Replace("\"", "");
                     link.IconLocation = iconLocation;
                     link.Arguments = "";
-                    link.TargetPath = strServerProgPath.Replace("\\USBSecure.exe", "\\USBSecure-Admin.exe");
+                    link.TargetPath = strServerProgPath.Replace("\\USBSecure.exe", "\\USBSecure-Admin.exe").Replace("\"", "");
                     link.WindowStyle = 1;// Normal
                     link.Description = "USBSecure Administrator";
                     link.WorkingDirectory = "";
@@ -247,9 +247,13 @@ namespace MaschinenStoppSetup
                     MessageBox.Show("Datei 'USBSecure-Admin.exe' fehlt.");
                 }
             }
-            catch (Exception)
+            catch (NullReferenceException)
             {
                 MessageBox.Show("USBSecure wurde auf diesem Rechner noch nicht installiert. Führen Sie zunächst Schritt 2 aus.");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
             }
 
         }

@@ -162,7 +162,7 @@ namespace MaschinenStoppSetup
         {
             string sn = "";
             string snparam = "";
-            sn = ServerNameHolen();
+            sn = ServerNameHolen().Trim();
             snparam = " USBSECURE_SERVERNAME=\"" + sn.Replace("\"", "") + "\"";
             if (sn.Trim() == "")
             {

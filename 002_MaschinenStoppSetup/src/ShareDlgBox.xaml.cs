@@ -113,8 +113,8 @@ namespace MaschinenStoppSetup
             }
             else
             {
-                ShareTestDlgBox dlgBox = new ShareTestDlgBox(TextBoxComputer.Text);
-                dlgBox.LabelHeadline.Content = "\\\\" + TextBoxComputer.Text + "\\devices$";
+                ShareTestDlgBox dlgBox = new ShareTestDlgBox(TextBoxComputer.Text.Trim());
+                dlgBox.LabelHeadline.Content = "\\\\" + TextBoxComputer.Text.Trim() + "\\devices$";
                 dlgBox.ShowDialog();
                 if (dlgBox.DialogResult.HasValue)
                 {

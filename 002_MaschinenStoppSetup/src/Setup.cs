@@ -511,6 +511,7 @@ namespace MaschinenStoppSetup
                 LabelStatus.Foreground = System.Windows.Media.Brushes.Red;
             }
             done++;
+            ((System.Windows.Threading.DispatcherTimer)sender).Stop();
         }
         //#####################################################################
 
